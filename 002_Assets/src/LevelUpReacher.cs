@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+using Assets.Game.Scripts.Gameplay;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+public class LevelUpReacher : MonoBehaviour
+{
+    [SerializeField]
+    private AtoBSender[] _senders;
+
+    public event System.Action LevelReached;
+
+    [SerializeField]
+    private ParticleSystem _levelUpParticles;
+
+    private bool _didCollect;
+
+    /// <summary>
+    /// Runs once: the flag and the cleared event keep later trigger entries from firing again.
+    /// </summary>
+    private void OnTriggerEnter(Collider other) {
+        if (_didCollect) {
+            return;
+        }
+        StartCoroutine(ChainTrigger());
+        LevelReached.SafeInvoke();
+        // Dropping all subscribers means listeners are told only once, even from another trigger.
+        LevelReached = null;
+        if (SegmentsCreator.instance.IsPachinkoLevel(LevelManager.CurrentLevel)) {
+            // Destroy happens at end of frame, so the steps below still run.
+            Destroy(gameObject);    
+        }
+
+        TimeManager.instance.SlowMoAndBack();
+        CameraController.instance.ShakeCanera(1f);
+        if (_levelUpParticles != null) {
+        _levelUpParticles.Play();
+
+        }
+
+        _didCollect = true;
+
+
+
+    }
+
+    /// <summary>
+    /// One sender per frame spreads the setup cost and staggers the bursts.
+    /// </summary>
+    IEnumerator ChainTrigger() {
+        foreach (var sender in _senders) {
+            sender.StartFx();
+            yield return null;
+        }
+    }
+}

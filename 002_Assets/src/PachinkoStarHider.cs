@@ -1,0 +1,38 @@
+using Assets.Scripts.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One star of a ten-level group. It shows from the _level-th level of the group until the next
+/// level ending in 0.
+/// </summary>
+public class PachinkoStarHider : MonoBehaviour
+{
+    [SerializeField] private int _level;
+    private Image _image;
+    void Start()
+    {
+        _image = GetComponent<Image>();
+        _image.color = Color.clear;
+        LevelManager.LevelUp += OnLevelUp;
+    }
+
+    private void OnLevelUp(int level)
+    {
+        // level % 10 is the position in the group. For example, with _level 3, level 15 gives 5,
+        // so the star fades in. Position 0 starts a new group, so all stars fade.
+        if ((_level < level % 10) || level % 10 == 0)
+        {
+            GenericAnimations.FadeUIImage(_image, 0f, 1f);
+        }
+        else
+        {
+            _image.color = Color.white;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        LevelManager.LevelUp -= OnLevelUp;
+    }
+}

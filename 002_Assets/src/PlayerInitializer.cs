@@ -1,0 +1,29 @@
+using System.Collections;
+using UnityEngine;
+
+[RequireComponent(typeof(Player))]
+public class PlayerInitializer : MonoBehaviour
+{
+    private Player _player;
+
+    void Awake()
+    {
+        _player = GetComponent<Player>();
+        _player.enabled = false;
+    }
+
+    private void Start()
+    {
+        // If already rotated at Start, Player is left disabled here.
+        if (!SegmentsCreator.instance.RotatedToStart)
+        {
+            StartCoroutine(WaitForButtonsHide());            
+        }
+    }
+
+    private IEnumerator WaitForButtonsHide()
+    {
+        yield return new WaitUntil(()=>SegmentsCreator.instance.RotatedToStart);
+        _player.enabled = true;
+    }
+}

@@ -149,4 +149,11 @@ using UnityEngine;
                 action(parameter);
             }
         } 
+
+        /// <summary>As the one-argument SafeInvoke; the bool changes nothing.</summary>
+        public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 parameter1, T2 parameter2, bool flag) {
+            if (action != null) {
+                action(parameter1, parameter2);
+            }
+        } 
 }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Segment;
+using static Segment;
 
 public class BumperRotator : MonoBehaviour {
     public BumperMovement movement;

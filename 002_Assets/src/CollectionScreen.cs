@@ -485,6 +485,7 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
         Progression.SelectedBall = ID;
         // Saves the cached progress without going through Progression as the other save calls do.
         PlayerProgression.SaveCachedPlayerProgress();
+        AnimationUtils.SafeInvoke(CharacterSelected, ID);
         RefreshData();
     }
 

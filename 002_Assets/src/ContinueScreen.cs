@@ -1,4 +1,3 @@
-using EasyMoveAndScale;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

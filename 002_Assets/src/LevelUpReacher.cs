@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Game.Scripts.Gameplay;
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 public class LevelUpReacher : MonoBehaviour
 {

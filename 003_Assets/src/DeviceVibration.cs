@@ -1,5 +1,4 @@
 using UnityEngine;
-using ToolShed.Android.Graphics;
 using ToolShed.Android.OS;
 
 /// <summary>

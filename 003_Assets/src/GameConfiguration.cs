@@ -1,6 +1,4 @@
 using UnityEngine;
-using JellyTools.JellyMixerPanel;
-using JellyTools.JellyQuests;
 
 public class GameConfiguration : MonoBehaviour
 {

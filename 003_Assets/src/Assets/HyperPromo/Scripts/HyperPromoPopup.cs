@@ -30,10 +30,14 @@ namespace Assets.HyperPromo.Scripts
 
         public static void Show(PromoData data, Rect? displaySettings, int maxWidth = 400)
         {
+            if (instance == null) Instantiate(Resources.Load<HyperPromoPopup>("Hyper Promo Popup"));
+            instance.ShowInternal(data, displaySettings, maxWidth);
         }
 
         private void ShowInternal(PromoData data, Rect? displaySettings, int maxWidth = 400)
         {
+            // Runs on the helper, because this popup's object stays inactive until LoadPopup shows it.
+            JBMonoHelper.HelperGameObject.StartCoroutine(LoadPopup(data, displaySettings, maxWidth));
         }
 
         IEnumerator LoadPopup(PromoData data, Rect? displaySettings, int maxWidth = 400)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Game.Scripts.Data;
 using Assets.Game.Scripts.Gameplay;
 using Assets.Game.Scripts.Lobby;
-using Assets.Scripts.Gameplay;
 using Assets.Scripts.UI;
 using Assets.Core.HyperEngine.Scripts.UnityObjects;
 using UnityEngine;
@@ -110,6 +109,7 @@ namespace Assets.Game.Scripts.Logic
         private void OnFinishedPachinko()
         {
             Debug.Log("双倍");
+            _doubleBonusPopup.Show(_lastPachinkoWin);
         }
 
         #endregion

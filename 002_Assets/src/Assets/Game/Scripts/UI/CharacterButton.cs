@@ -21,6 +21,8 @@ namespace Assets.Game.Scripts.UI {
         public event Action<string> CharacterSelected;
  
         private void Start() {
+            GetComponent<Button>().onClick.AddListener(OnSelection);
+            CollectionScreen.CharacterSelected += OnAnyCharactedSelected;
         }
  
         private void OnSelection() {
@@ -71,6 +73,7 @@ namespace Assets.Game.Scripts.UI {
         }
  
         private void OnDestroy() {
+            CollectionScreen.CharacterSelected -= OnAnyCharactedSelected;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using JellyTools.Utils;
 using Newtonsoft.Json;
 
 namespace Assets.Core.HyperEngine.Scripts.Meta

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+Host.Boot(typeof(GameStarter).Assembly);

@@ -1,0 +1,40 @@
+// Stand-in for the ad SDK bridge: requests are logged and kept; rewarded videos complete at once.
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Keeps every request by name ("showInters", "GameADprestrain", "showdVideo &lt;object&gt;").
+/// </summary>
+public static class SDK
+{
+    public static readonly List<string> Requests = new List<string>();
+
+    public static void showInters()
+    {
+        Ask("showInters");
+    }
+
+    /// <summary>
+    /// Preloads ads.
+    /// </summary>
+    public static void GameADprestrain()
+    {
+        Ask("GameADprestrain");
+    }
+
+    /// <summary>
+    /// The video completes; as the native side does, `RVCompleted` is sent to the active object
+    /// of that name.
+    /// </summary>
+    public static void showdVideo(string objectName)
+    {
+        Ask("showdVideo " + objectName);
+        GameObject.Find(objectName)?.SendMessage("RVCompleted");
+    }
+
+    private static void Ask(string request)
+    {
+        Requests.Add(request);
+        Debug.Log("SDK: " + request);
+    }
+}

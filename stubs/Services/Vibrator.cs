@@ -1,0 +1,18 @@
+// Stand-in for the Android vibrator (android.os.Vibrator bridge): keeps the last vibration.
+namespace ToolShed.Android.OS
+{
+    public static class Vibrator
+    {
+        public static long LastMilliseconds { get; private set; }
+        public static int LastAmplitude { get; private set; }
+
+        /// <summary>
+        /// Amplitude 0..255.
+        /// </summary>
+        public static void Vibrate(long milliseconds, int amplitude)
+        {
+            LastMilliseconds = milliseconds;
+            LastAmplitude = amplitude;
+        }
+    }
+}

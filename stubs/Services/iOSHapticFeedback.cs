@@ -1,0 +1,43 @@
+// Stand-in for the iOS haptic feedback plugin: keeps the last feedback type.
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Lives on a hidden object made on first use.
+/// </summary>
+public class iOSHapticFeedback : MonoBehaviour
+{
+    public enum iOSFeedbackType
+    {
+        ImpactLight,
+        ImpactMedium,
+        ImpactHeavy
+    }
+
+    private static iOSHapticFeedback _instance;
+
+    /// <summary>
+    /// Null before the first Trigger.
+    /// </summary>
+    [NonSerialized]
+    public iOSFeedbackType? LastFeedback;
+
+    public static iOSHapticFeedback Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                var go = new GameObject("~iOSHapticFeedback");
+                DontDestroyOnLoad(go);
+                _instance = go.AddComponent<iOSHapticFeedback>();
+            }
+            return _instance;
+        }
+    }
+
+    public void Trigger(iOSFeedbackType feedbackType)
+    {
+        LastFeedback = feedbackType;
+    }
+}

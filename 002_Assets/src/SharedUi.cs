@@ -16,6 +16,25 @@ public class SharedUi : MonoSingleton<SharedUi>
     private int _subScene = -1;
     private bool _collectionFromGameOver;
 
+    /// <summary>
+    /// A loaded sub-scene other than the collection becomes the active scene, so the objects its
+    /// scripts create without a parent go with it when it unloads.
+    /// </summary>
+    protected override void InternalInit()
+    {
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    protected override void InternalOnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.buildIndex == _subScene) SceneManager.SetActiveScene(scene);
+    }
+
     public bool ShowBackButtonInGame
     {
         set { _backButton.SetActive(value); }

@@ -45,7 +45,7 @@ namespace UTNotifications
             {
                 if (_instance == null)
                 {
-                    var go = new GameObject("~UTNotifications");
+                    var go = new GameObject("~UTNotifications") { hideFlags = HideFlags.HideAndDontSave };
                     DontDestroyOnLoad(go);
                     _instance = go.AddComponent<Manager>();
                 }

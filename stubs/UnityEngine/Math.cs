@@ -250,7 +250,10 @@ namespace UnityEngine
             if (forward.sqrMagnitude < 1E-10f)
                 return identity;
             Vector3 f = forward.normalized;
-            Vector3 r = Vector3.Cross(upwards, f).normalized;
+            Vector3 r = Vector3.Cross(upwards, f);
+            if (r.sqrMagnitude < 1E-10f)
+                return Euler(f.y > 0 ? -90 : 90, 0, 0);
+            r = r.normalized;
             Vector3 u = Vector3.Cross(f, r);
             // Matrix with columns r, u, f to quaternion.
             float trace = r.x + u.y + f.z, s;

@@ -16,6 +16,8 @@ namespace UnityEngine
         [NonSerialized] readonly int m_Id = Host.NextId();
 
         public virtual string name { get => m_Name; set => m_Name = value; }
+        /// <summary>A hidden object (HideAndDontSave) lives as long as the process: Host.Reset keeps it.</summary>
+        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => m_Id;
 
@@ -77,6 +79,9 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
     }
+
+    [Flags]
+    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
 
     /// <summary>A part of a GameObject.</summary>
     public class Component : Object

@@ -22,7 +22,7 @@ namespace JellyTools.Utils
             {
                 if (_helper == null)
                 {
-                    var helperObject = new GameObject("JBMonoHelper");
+                    var helperObject = new GameObject("JBMonoHelper") { hideFlags = HideFlags.HideAndDontSave };
                     DontDestroyOnLoad(helperObject);
                     _helper = helperObject.AddComponent<JBMonoHelper>();
                 }

@@ -25,11 +25,13 @@ namespace UnityEngine
         public Transform GetChild(int index) => m_Children[index];
         public IEnumerator GetEnumerator() => new List<Transform>(m_Children).GetEnumerator();
 
+        /// <summary>A child by name, or a descendant by a path such as "a/b".</summary>
         public Transform Find(string name)
         {
-            foreach (var child in m_Children)
-                if (child.name == name) return child;
-            return null;
+            var t = this;
+            foreach (var part in name.Split('/'))
+                if ((t = t.m_Children.Find(c => c.name == part)) == null) return null;
+            return t;
         }
 
         public void SetParent(Transform parent) => SetParent(parent, true);

@@ -17,7 +17,9 @@ public abstract class GameTest
     {
         Host.PrefsPath = Path.Combine(Path.GetTempPath(), "jump-pole-test-prefs.json");
         Host.Reset();
+        // The promo servers the code names are not reachable here: a closed port of this machine.
         Host.Redirects.Clear();
+        Host.Redirects["https://promo-data.example/"] = Host.Redirects["https://cdn.promo-data.example/"] = "http://127.0.0.1:9/";
         var fresh = new PlayerProgressData();
         foreach (var field in typeof(PlayerProgressData).GetFields())
             field.SetValue(PlayerProgression.GetPlayerProgress(), field.GetValue(fresh));

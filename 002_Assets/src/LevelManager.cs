@@ -77,7 +77,8 @@ public class LevelManager : Assets.Core.HyperEngine.Scripts.UnityObjects.HyperBe
     }
     public void DebugChangeLevel(int amount)
     {
-        Destroy(MonoSingleton<Assets.HyperPromo.Scripts.HyperPromoPopup>.instance.gameObject);
+        if (MonoSingleton<Assets.HyperPromo.Scripts.HyperPromoPopup>.instance != null)
+            Destroy(MonoSingleton<Assets.HyperPromo.Scripts.HyperPromoPopup>.instance.gameObject);
 
         CurrentLevel += amount;
         if (CurrentLevel < 1) CurrentLevel = 1;

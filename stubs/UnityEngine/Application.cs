@@ -13,9 +13,7 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         public static string productName = "Jump Pole";
         public static string version = "1.0";
-        public static string identifier = "com.example.jumppole";
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "JumpPole");
 
         /// <summary>The last URL given to OpenURL.</summary>
         public static string LastOpenedURL;
@@ -33,25 +31,15 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public enum SystemLanguage
     {
         Chinese = 6,
         English = 10,
-        French = 14,
-        German = 15,
-        Japanese = 22,
-        Korean = 23,
-        Russian = 30,
-        Spanish = 34,
         ChineseSimplified = 40,
         ChineseTraditional = 41,
         Unknown = 42
@@ -61,14 +49,12 @@ namespace UnityEngine
     {
         public static string deviceUniqueIdentifier = "5f2c9a41d7e3b806";
         public static string operatingSystem = "Android OS 10 / API-29";
-        public static string deviceModel = "Phone";
     }
 
     public static class Screen
     {
         public static int width = 1080;
         public static int height = 1920;
-        public static float dpi = 420f;
     }
 
     /// <summary>Keys, mouse and touches as the host sets them.</summary>
@@ -85,7 +71,6 @@ namespace UnityEngine
         /// <summary>True only in the frame the key went down.</summary>
         public static bool GetKeyDown(KeyCode key) => s_DownThisFrame.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static Touch GetTouch(int index) => touches[index];
 
         /// <summary>Host: presses or releases a key.</summary>
@@ -117,7 +102,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public enum TouchPhase
@@ -132,17 +116,12 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48,
         Alpha1 = 49,
         Alpha2 = 50,
         Alpha3 = 51,
         Alpha4 = 52,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        Mouse0 = 323
     }
 }

@@ -90,7 +90,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => m_Colors[name] = value;
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out var c) ? c : default;
         public void SetTextureOffset(string name, Vector2 value) => m_Offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => m_Offsets.TryGetValue(name, out var v) ? v : default;
     }
 
     public class Sprite : Object { }

@@ -18,11 +18,9 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         };
 
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, Settings);
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Settings);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
 
         /// <summary>The fields Unity serializes: every field of an engine type, public or
         /// [SerializeField] fields of a script, never [NonSerialized], static or readonly ones.</summary>

@@ -19,8 +19,6 @@ namespace UnityEngine
         /// <summary>A hidden object (HideAndDontSave) lives as long as the process: Host.Reset keeps it.</summary>
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => m_Id;
-
         public static bool operator ==(Object x, Object y)
         {
             bool xNull = (object)x == null || x.m_Destroyed, yNull = (object)y == null || y.m_Destroyed;
@@ -42,12 +40,6 @@ namespace UnityEngine
         {
             if (obj != null)
                 Host.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj != null)
-                Host.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -28,12 +28,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         [NonSerialized] public Vector3 velocity;
-        [NonSerialized] public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public RigidbodyConstraints constraints;
-        public bool useGravity = true;
-        public bool isKinematic;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -60,12 +57,7 @@ namespace UnityEngine
     {
         None = 0,
         FreezePositionX = 2,
-        FreezePositionY = 4,
         FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
         FreezeRotation = 112,
         FreezeAll = 126
     }

@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
         public string name => m_Handle == -1 ? "DontDestroyOnLoad" : Info?.Name;
         public int buildIndex => Info?.BuildIndex ?? -1;
         public bool isLoaded => Info != null;
-        public bool IsValid() => m_Handle != 0;
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;
@@ -53,9 +52,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
 
-        public static int sceneCount => s_Loaded.Count;
-        public static Scene GetActiveScene() => s_Active;
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index].Handle);
 
         public static Scene GetSceneByBuildIndex(int buildIndex)
             => new Scene(s_Loaded.FirstOrDefault(s => s.BuildIndex == buildIndex)?.Handle ?? 0);

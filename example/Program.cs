@@ -12,6 +12,8 @@ Host.PrefsPath = Path.Combine(Path.GetTempPath(), "jump-pole-example-prefs.json"
 File.Delete(Host.PrefsPath);
 Application.platform = RuntimePlatform.Android;
 Application.systemLanguage = args.Contains("--cn") ? SystemLanguage.ChineseSimplified : SystemLanguage.English;
+// The promo servers the code names can't be reached here: a setting points them at this machine.
+Host.Redirects["https://promo-data.example/"] = Host.Redirects["https://cdn.promo-data.example/"] = "http://127.0.0.1:9/";
 SystemInfo.deviceUniqueIdentifier = "5f2c9a41d7e3b806";
 SystemInfo.operatingSystem = "Android OS 10 / API-29";
 SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine($"[host] scene loaded: {scene.name} ({mode})");

@@ -170,6 +170,12 @@ public class GameplayTests : GameTest, IDisposable
         Assert.Equal(100, stage.transform.position.y);
         StepUntil(() => All<Socket>().Length == 8 && All<CoinsBumper>().Length >= 12 && !All<AtoBItem>().Any());
         Assert.Equal(4, All<CoinBumpersLine>().Length);
+        var rows = All<CoinBumpersLine>().OrderBy(l => l.transform.localPosition.y).Select(l => l.transform).ToArray();
+        var turned = rows.Select(r => r.localEulerAngles.y).ToArray();
+        Host.Step();
+        turned = rows.Select((r, i) => Signed(r.localEulerAngles.y - turned[i])).ToArray();
+        Assert.Equal(new[] { 1, -1, 1, -1 }, turned.Select(Math.Sign));
+        Assert.Equal(4, turned.Select(Math.Abs).Distinct().Count());
 
         Hit(stage.transform.Find("Gold Bumper").gameObject);
         Assert.True(Player.instance.IsInPachinko);

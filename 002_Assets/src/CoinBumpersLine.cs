@@ -13,6 +13,7 @@ public class CoinBumpersLine : MonoBehaviour
 
     public void GenerateBumpers(int amountInARow, int coinsPerBumper, float rotationY, float size = 1)
     {
+        _rotator.speed = rotationY;
         StartCoroutine(DelayedCreation(amountInARow, coinsPerBumper, rotationY, size));
     }
     private IEnumerator DelayedCreation(int amountInARow, int coinsPerBumper, float rotationY, float size)

@@ -8,10 +8,10 @@ public class Rotator : MonoBehaviour
     /// <summary>
     /// Degrees per second of scaled time; negative turns the other way.
     /// </summary>
-    [SerializeField] private float _speed = 30f;
+    public float speed = 30f;
 
     void Update()
     {
-        transform.localRotation *= Quaternion.Euler(0f, _speed * Time.deltaTime, 0f);
+        transform.localRotation *= Quaternion.Euler(0f, speed * Time.deltaTime, 0f);
     }
 }

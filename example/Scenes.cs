@@ -115,7 +115,9 @@ public static class Scenes
         var indicator = Add<LevelIndicator>("Level Indicator", ui);
         var li = indicator.transform;
         var declarer = Add<BonusLevelDeclarer>("Bonus Declarer", li);
-        Set(declarer, "_rotatorRenderer", Add<SpriteRenderer>("Rotator", declarer.transform, false), "_animator", declarer.gameObject.AddComponent<Animator>());
+        var title = declarer.gameObject.AddComponent<Animator>();
+        title.Clips["Start"] = declarer.BonusTitleArrived;
+        Set(declarer, "_rotatorRenderer", Add<SpriteRenderer>("Rotator", declarer.transform, false), "_animator", title);
         Set(indicator, "_levelText", Text("Level", li), "_nextLevelText", Text("Next Level", li), "progressBar", Add<Image>("Progress Bar", li),
             "levelUpNotifier", Text("Level Up", li), "_bonusLevelDeclarer", declarer);
         foreach (var level in new[] { 3, 6, 9 })
@@ -234,7 +236,7 @@ public static class Scenes
         CollectionUi = Go("Collection");
         var t = CollectionUi.transform;
         var screen = CollectionUi.AddComponent<CollectionScreen>();
-        var reward = Go("Reward", t).transform;
+        var reward = Go("Reward", t, false).transform;
         Text("Amount", reward);
         var collect = Btn("Collect", reward);
         Text("Collect Text", collect.transform);
@@ -243,12 +245,16 @@ public static class Scenes
         Go("No videos", missing.transform);
         var video = Btn("Video Button", t);
         var coin = new Sprite();
+        // The clips: the show trigger ("True") opens the panel, "Reward" shows the reward panel and opens the gift.
+        var animator = CollectionUi.AddComponent<Animator>();
+        animator.Clips["True"] = screen.PlayOpenPanel;
+        animator.Clips["Reward"] = () => { reward.gameObject.SetActive(true); screen.PlayOpenGift(); };
         Set(screen, "_collectionItemPrefab", ItemButtonPrefab(), "_itemContainer", Add<RectTransform>("Items", t), "_unlockPriceText", Text("Price", t),
             "_rvAmountText", new[] { Text("Amount", video.transform) }, "_walletCoinsText", Text("Coins", t), "_rewardContainer", reward.gameObject,
             "_RVObjects", new[] { video.gameObject }, "_coinSprite", coin, "_bonusTimeText", Text("Bonus Time", t), "_data", Balls,
             "_buyBoxBtn", Btn("Box Button", t), "_rvBtn", new[] { video }, "_rewardCollectedBtn", collect, "_closeBtn", new[] { Btn("Close", t) },
             "_rewardThumbnail", Add<Image>("Reward Thumbnail", reward), "_rewardAmountText", Text("Reward Amount", reward),
-            "_animator", CollectionUi.AddComponent<Animator>(), "_missingCoinsPopup", missing,
+            "_animator", animator, "_missingCoinsPopup", missing,
             "_rewards", new[] { Reward(CollectionScreen.RewardType.Coins, 50, 200, 0, 6, coin), Reward(CollectionScreen.RewardType.SecondChance, 1, 3, 1, 2, new Sprite()),
                 Reward(CollectionScreen.RewardType.HyperJump, 1, 3, 1, 2, new Sprite()), Reward(CollectionScreen.RewardType.RedsBreaker, 1, 3, 2, 2, new Sprite()) },
             "_audioSource", CollectionUi.AddComponent<AudioSource>(), "_openPanelClip", new AudioClip(), "_shakeClip", new AudioClip(), "_giftOpenClip", new AudioClip());

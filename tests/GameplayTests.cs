@@ -165,9 +165,12 @@ public class GameplayTests : GameTest, IDisposable
     {
         LaunchAt(2);
         Drag(200);
+        Ball.transform.position = Vector3.up * 31; // high up, the bonus title is announced
         Host.Trigger(Reacher.gameObject, Ball);
         var stage = All<PachinkoLevel>().Single();
         Assert.Equal(100, stage.transform.position.y);
+        // The title's clip raises BonusStart: the pachinko-start sound after the whoosh.
+        Assert.Equal(2, Object.FindObjectOfType<SoundPlayer>().transform.Find("Announcements").GetComponent<AudioSource>().OneShotCount);
         StepUntil(() => All<Socket>().Length == 8 && All<CoinsBumper>().Length >= 12 && !All<AtoBItem>().Any());
         Assert.Equal(4, All<CoinBumpersLine>().Length);
         var rows = All<CoinBumpersLine>().OrderBy(l => l.transform.localPosition.y).Select(l => l.transform).ToArray();

@@ -114,6 +114,17 @@ public class RoundTests : GameTest
         if (reward[0] != "Coins") Assert.Equal(amount, Saved.PowerUps[reward[0]]);
         Assert.Equal(1000.ToString("N0"), Text(ui, "Price"));
         Assert.Contains(Text(ui, "Bonus Time"), new[] { "01:00:00", "00:59:59" });
+        Assert.Equal(3, ui.GetComponent<AudioSource>().OneShotCount); // the clips' open panel and gift, and the box shake
+
+        // A second box in the same visit, paid, shows its own reward once the first is collected.
+        Press(ui, "Reward/Collect");
+        Assert.False(ui.Find("Reward").gameObject.activeSelf);
+        var coins = Saved.Currency;
+        Press(ui, "Box Button");
+        Assert.True(ui.Find("Reward").gameObject.activeSelf);
+        reward = Text(ui, "Reward/Reward Amount").Split("\n\rX");
+        Assert.Equal(coins - 1000 + (reward[0] == "Coins" ? int.Parse(reward[1]) : 0), Saved.Currency);
+        Press(ui, "Reward/Collect");
 
         Press(ui, "Close");
         Host.StepSeconds(0.8f);

@@ -33,12 +33,18 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A trigger plays the clip the scene gave for it, if any: what the clip shows, hides or calls.</summary>
     public class Animator : Behaviour
     {
         /// <summary>The last trigger set.</summary>
         [NonSerialized] public string LastTrigger;
+        [NonSerialized] public readonly Dictionary<string, Action> Clips = new Dictionary<string, Action>();
 
-        public void SetTrigger(string name) => LastTrigger = name;
+        public void SetTrigger(string name)
+        {
+            LastTrigger = name;
+            if (Clips.TryGetValue(name, out var clip)) clip();
+        }
     }
 
     public class Camera : Behaviour

@@ -31,13 +31,7 @@ Console.WriteLine($"[host] texts: {LocalizationManager.instance.CurrentLanguage}
 
 // A drag to the right turns the pole past 12 degrees: the lobby hides and the ball starts.
 Console.WriteLine("[host] touch drag");
-for (int i = 0; i <= 20; i++)
-{
-    Input.SetTouches(new Touch { position = new Vector2(400 + i * 10, 900), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-    Host.Step();
-}
-Input.SetTouches();
-Host.Step();
+Scenes.Drag(200);
 
 // The physics engine's part: as the falling ball passes a higher bumper row, it hits that bumper.
 var ball = Player.instance;

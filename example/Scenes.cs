@@ -453,6 +453,18 @@ public static class Scenes
         return button;
     }
 
+    /// <summary>The host's touch: a finger drags px to the right over the given frames, then lifts.</summary>
+    public static void Drag(float px, int frames = 20)
+    {
+        for (int i = 0; i <= frames; i++)
+        {
+            Input.SetTouches(new Touch { position = new Vector2(400 + i * px / frames, 900) });
+            Host.Step();
+        }
+        Input.SetTouches();
+        Host.Step();
+    }
+
     /// <summary>Sets fields by name, as the Inspector would: name, value, name, value...</summary>
     static void Set(object target, params object[] fields)
     {

@@ -37,18 +37,6 @@ public class GameplayTests : GameTest, IDisposable
         Host.Step();
     }
 
-    /// <summary>A finger drags px to the right over 20 frames, then lifts.</summary>
-    static void Drag(int px)
-    {
-        for (int i = 0; i <= 20; i++)
-        {
-            Input.SetTouches(new Touch { position = new Vector2(400 + i * px / 20f, 900), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-            Host.Step();
-        }
-        Input.SetTouches();
-        Host.Step();
-    }
-
     /// <summary>Places a copy of a prefab at height y and gives back the object with its collider.</summary>
     static GameObject Spawn(GameObject prefab, float y)
     {
@@ -88,12 +76,12 @@ public class GameplayTests : GameTest, IDisposable
     {
         LaunchAt(1);
         Assert.Equal(2.2f, Scenes.GameUi.transform.localScale.x, 3);
-        Drag(25);
+        Scenes.Drag(25);
         Assert.Equal(-10, Signed(Pole.eulerAngles.y), 2);
         Assert.True(Scenes.MenuUi.transform.Find("Lobby/Lobby Buttons").gameObject.activeSelf);
         Assert.False(Player.instance.enabled);
 
-        Drag(200);
+        Scenes.Drag(200);
         Assert.Equal(-90, Signed(Pole.eulerAngles.y), 2);
         Assert.False(Scenes.MenuUi.transform.Find("Lobby/Lobby Buttons").gameObject.activeSelf);
         Assert.True(Player.instance.enabled);
@@ -107,7 +95,7 @@ public class GameplayTests : GameTest, IDisposable
     public void LandingOnANewBumperJumpsScoresAndShowsTheCombo()
     {
         LaunchAt(1);
-        Drag(200);
+        Scenes.Drag(200);
         var bumper = Spawn(Scenes.BumperPrefab, 40);
         Host.Step();
         var from = Ball.transform.position.y;
@@ -164,7 +152,7 @@ public class GameplayTests : GameTest, IDisposable
     public void BonusStageSocketPaysItsAmountAfterFiftyStepsThenTheNextLevelFollows()
     {
         LaunchAt(2);
-        Drag(200);
+        Scenes.Drag(200);
         Ball.transform.position = Vector3.up * 31; // high up, the bonus title is announced
         Host.Trigger(Reacher.gameObject, Ball);
         var stage = All<PachinkoLevel>().Single();
@@ -263,7 +251,7 @@ public class GameplayTests : GameTest, IDisposable
     public void BumpScoresNinePlusLevelTimesStreakOnlyAtNewHeights()
     {
         LaunchAt(4);
-        Drag(200);
+        Scenes.Drag(200);
         var a = Spawn(Scenes.BumperPrefab, 40);
         var b = Spawn(Scenes.BumperPrefab, 45);
         var c = Spawn(Scenes.BumperPrefab, 50);
@@ -282,7 +270,7 @@ public class GameplayTests : GameTest, IDisposable
     public void RedBumperKnocksBackUntilTenLandingsSuperJumpAndBreakIt()
     {
         LaunchAt(1);
-        Drag(200);
+        Scenes.Drag(200);
         var red = Spawn(Scenes.BadBumperPrefab, 30);
         var bumpers = Enumerable.Range(0, 10).Select(i => Spawn(Scenes.BumperPrefab, 40 + 5 * i)).ToArray();
         Host.Step();

@@ -23,12 +23,7 @@ public class RoundTests : GameTest
     static void StartRound(bool launch = true)
     {
         if (launch) Launch();
-        for (int i = 0; i <= 6; i++)
-        {
-            Input.SetTouches(new Touch { position = new Vector2(400 + i * 10, 900), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-            Host.Step();
-        }
-        Input.SetTouches();
+        Scenes.Drag(60, 6);
     }
 
     /// <summary>No bumper is hit, so the ball falls below the camera; steps until the continue offer runs.</summary>

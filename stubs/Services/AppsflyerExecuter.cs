@@ -1,12 +1,13 @@
-// Stand-in for the AppsFlyer attribution service wrapper: keeps sent events; attribution comes from the host.
+// Stand-in for the AppsFlyer attribution service wrapper: logs sent events; attribution comes from the host.
 using System;
 using System.Collections.Generic;
+using JellyTools.JellyAdIdentifier;
 using UnityEngine;
 
 namespace JellyTools.Appsflyer
 {
     /// <summary>
-    /// Keeps every event sent, in order.
+    /// Logs every event sent.
     /// </summary>
     public class AppsflyerExecuter : MonoBehaviour
     {
@@ -16,10 +17,6 @@ namespace JellyTools.Appsflyer
 
         public static AppsflyerExecuter instance { get; private set; }
 
-        [NonSerialized]
-        public readonly List<(string Name, Dictionary<string, string> Values)> SentEvents =
-            new List<(string Name, Dictionary<string, string> Values)>();
-
         private void Awake()
         {
             instance = this;
@@ -27,23 +24,13 @@ namespace JellyTools.Appsflyer
 
         public void SendEvent(string eventName, Dictionary<string, string> eventValues)
         {
-            SentEvents.Add((eventName, eventValues));
             Debug.Log("AppsFlyer event: " + eventName);
         }
 
         /// <summary>
         /// One id per install, kept in PlayerPrefs.
         /// </summary>
-        public string GetAppsFlyerID()
-        {
-            var id = PlayerPrefs.GetString(IdKey, "");
-            if (id == "")
-            {
-                id = Guid.NewGuid().ToString();
-                PlayerPrefs.SetString(IdKey, id);
-            }
-            return id;
-        }
+        public string GetAppsFlyerID() => JellyAdIdentifierUtil.KeptId(IdKey);
 
         /// <summary>
         /// Host call: the service delivers the raw attribution data.

@@ -11,13 +11,18 @@ namespace JellyTools.JellyAdIdentifier
         /// <summary>
         /// Made on first use and kept in PlayerPrefs.
         /// </summary>
-        public static string GetAdvertisingIdentifier()
+        public static string GetAdvertisingIdentifier() => KeptId(IdKey);
+
+        /// <summary>
+        /// A new guid kept in PlayerPrefs under this key, or the one kept there.
+        /// </summary>
+        internal static string KeptId(string key)
         {
-            var id = PlayerPrefs.GetString(IdKey, "");
+            var id = PlayerPrefs.GetString(key, "");
             if (id == "")
             {
                 id = Guid.NewGuid().ToString();
-                PlayerPrefs.SetString(IdKey, id);
+                PlayerPrefs.SetString(key, id);
             }
             return id;
         }

@@ -1,17 +1,12 @@
-// Stand-in for the store review prompt: records each rating request.
-using System;
-using System.Collections.Generic;
+// Stand-in for the store review prompt: logs each rating request.
 using UnityEngine;
 
 /// <summary>
-/// Keeps each request's flag: true when the user asked from the lobby.
+/// Logs each request's flag: true when the user asked from the lobby.
 /// </summary>
 public class RateGame : MonoBehaviour
 {
     public static RateGame instance { get; private set; }
-
-    [NonSerialized]
-    public readonly List<bool> Requests = new List<bool>();
 
     private void Awake()
     {
@@ -20,7 +15,6 @@ public class RateGame : MonoBehaviour
 
     public void TriggerRating(bool userRequested = false)
     {
-        Requests.Add(userRequested);
         Debug.Log("Rating prompt requested, by user: " + userRequested);
     }
 }

@@ -1,14 +1,11 @@
-// Stand-in for the ad SDK bridge: requests are logged and kept; rewarded videos complete at once.
-using System.Collections.Generic;
+// Stand-in for the ad SDK bridge: requests are logged; rewarded videos complete at once.
 using UnityEngine;
 
 /// <summary>
-/// Keeps every request by name ("showInters", "GameADprestrain", "showdVideo &lt;object&gt;").
+/// Logs every request by name ("showInters", "GameADprestrain", "showdVideo &lt;object&gt;").
 /// </summary>
 public static class SDK
 {
-    public static readonly List<string> Requests = new List<string>();
-
     public static void showInters()
     {
         Ask("showInters");
@@ -34,7 +31,6 @@ public static class SDK
 
     private static void Ask(string request)
     {
-        Requests.Add(request);
         Debug.Log("SDK: " + request);
     }
 }

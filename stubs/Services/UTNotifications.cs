@@ -29,12 +29,6 @@ namespace UTNotifications
 
         public event Action<ReceivedNotification> OnNotificationClicked;
 
-        /// <summary>
-        /// The arguments of the last Initialize, null before it.
-        /// </summary>
-        [NonSerialized]
-        public (bool, int, bool)? InitializeArgs;
-
         [NonSerialized]
         public readonly Dictionary<int, (DateTime Time, string Title, string Text, IDictionary<string, string> UserData)> Scheduled =
             new Dictionary<int, (DateTime Time, string Title, string Text, IDictionary<string, string> UserData)>();
@@ -54,11 +48,10 @@ namespace UTNotifications
         }
 
         /// <summary>
-        /// Records the arguments; initialising always succeeds here.
+        /// Initialising always succeeds here.
         /// </summary>
         public bool Initialize(bool arg0, int arg1, bool arg2)
         {
-            InitializeArgs = (arg0, arg1, arg2);
             return true;
         }
 

@@ -1,9 +1,8 @@
-// Stand-in for the Android vibrator (android.os.Vibrator bridge): keeps the last vibration.
+// Stand-in for the Android vibrator (android.os.Vibrator bridge): keeps the last amplitude.
 namespace ToolShed.Android.OS
 {
     public static class Vibrator
     {
-        public static long LastMilliseconds { get; private set; }
         public static int LastAmplitude { get; private set; }
 
         /// <summary>
@@ -11,7 +10,6 @@ namespace ToolShed.Android.OS
         /// </summary>
         public static void Vibrate(long milliseconds, int amplitude)
         {
-            LastMilliseconds = milliseconds;
             LastAmplitude = amplitude;
         }
     }

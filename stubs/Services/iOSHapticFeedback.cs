@@ -1,5 +1,4 @@
-// Stand-in for the iOS haptic feedback plugin: keeps the last feedback type.
-using System;
+// Stand-in for the iOS haptic feedback plugin: logs each feedback type.
 using UnityEngine;
 
 /// <summary>
@@ -15,12 +14,6 @@ public class iOSHapticFeedback : MonoBehaviour
     }
 
     private static iOSHapticFeedback _instance;
-
-    /// <summary>
-    /// Null before the first Trigger.
-    /// </summary>
-    [NonSerialized]
-    public iOSFeedbackType? LastFeedback;
 
     public static iOSHapticFeedback Instance
     {
@@ -38,6 +31,6 @@ public class iOSHapticFeedback : MonoBehaviour
 
     public void Trigger(iOSFeedbackType feedbackType)
     {
-        LastFeedback = feedbackType;
+        Debug.Log("Haptic feedback: " + feedbackType);
     }
 }

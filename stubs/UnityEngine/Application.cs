@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: application, device, screen and input values. They are plain
+// Stand-in for the Unity engine: application, device and input values. They are plain
 // settings with a phone-like default; the host (or a test) sets them.
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static bool isEditor;
-        public static bool isPlaying = true;
         public static int targetFrameRate = -1;
         public static string productName = "Jump Pole";
         public static string version = "1.0";
@@ -41,20 +40,13 @@ namespace UnityEngine
         Chinese = 6,
         English = 10,
         ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42
+        ChineseTraditional = 41
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier = "5f2c9a41d7e3b806";
         public static string operatingSystem = "Android OS 10 / API-29";
-    }
-
-    public static class Screen
-    {
-        public static int width = 1080;
-        public static int height = 1920;
     }
 
     /// <summary>Keys, mouse and touches as the host sets them.</summary>
@@ -101,23 +93,11 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
-        Space = 32,
         Alpha1 = 49,
         Alpha2 = 50,
         Alpha3 = 51,

@@ -19,18 +19,13 @@ namespace UnityEngine
         public float pitch = 1f;
         public float volume = 1f;
         [NonSerialized] public bool isPlaying;
-        /// <summary>How many PlayOneShot calls were made, and the last clip they played.</summary>
+        /// <summary>How many PlayOneShot calls were made.</summary>
         [NonSerialized] public int OneShotCount;
-        [NonSerialized] public AudioClip LastOneShot;
 
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
 
-        public void PlayOneShot(AudioClip clip)
-        {
-            OneShotCount++;
-            LastOneShot = clip;
-        }
+        public void PlayOneShot(AudioClip clip) => OneShotCount++;
     }
 
     /// <summary>A trigger plays the clip the scene gave for it, if any: what the clip shows, hides or calls.</summary>
@@ -70,7 +65,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         [NonSerialized] Material m_Material;
 
         /// <summary>This renderer's own material, made on first access.</summary>
@@ -82,7 +76,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 
     /// <summary>Shader properties by name; color is "_Color".</summary>
@@ -115,17 +108,7 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture
-    {
-        public int depth;
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
-    }
+    public class RenderTexture : Texture { }
 
     public class TextAsset : Object
     {
@@ -133,12 +116,10 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    /// <summary>Keeps play state, the count emitted and the module values.</summary>
+    /// <summary>Keeps play state and the module values; nothing is emitted.</summary>
     public class ParticleSystem : Component
     {
         [NonSerialized] public bool isPlaying;
-        /// <summary>Particles emitted with Emit so far.</summary>
-        [NonSerialized] public int EmittedCount;
         MinMaxGradient m_StartColor;
         Transform m_CustomSimulationSpace;
         MinMaxCurve m_RateOverTime;
@@ -148,7 +129,7 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void Emit(int count) => EmittedCount += count;
+        public void Emit(int count) { }
 
         /// <summary>A view that writes through to its system.</summary>
         public struct MainModule
@@ -158,11 +139,7 @@ namespace UnityEngine
 
             public MinMaxGradient startColor { get => m_System.m_StartColor; set => m_System.m_StartColor = value; }
 
-            public Transform customSimulationSpace
-            {
-                get => m_System.m_CustomSimulationSpace;
-                set => m_System.m_CustomSimulationSpace = value;
-            }
+            public Transform customSimulationSpace { set => m_System.m_CustomSimulationSpace = value; }
         }
 
         /// <summary>A view that writes through to its system.</summary>
@@ -171,7 +148,7 @@ namespace UnityEngine
             readonly ParticleSystem m_System;
             internal EmissionModule(ParticleSystem system) { m_System = system; }
 
-            public MinMaxCurve rateOverTime { get => m_System.m_RateOverTime; set => m_System.m_RateOverTime = value; }
+            public MinMaxCurve rateOverTime { set => m_System.m_RateOverTime = value; }
         }
 
         public struct MinMaxCurve

@@ -65,6 +65,5 @@ namespace UnityEngine
     {
         internal bool m_IsDone;
         public virtual bool isDone => m_IsDone;
-        public float progress => isDone ? 1f : 0f;
     }
 }

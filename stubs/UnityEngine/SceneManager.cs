@@ -50,7 +50,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
 
         public static Scene GetSceneByBuildIndex(int buildIndex)
@@ -63,9 +62,6 @@ namespace UnityEngine.SceneManagement
             => s_Pending.Enqueue(() => Load(Host.FindScene(null, sceneBuildIndex), mode));
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-            => UnloadSceneAsync(new Scene(s_Loaded.FirstOrDefault(s => s.Name == sceneName)?.Handle ?? 0));
 
         /// <summary>Destroys the scene's objects at the start of the next frame.</summary>
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -112,7 +108,6 @@ namespace UnityEngine.SceneManagement
         {
             Host.DestroyScene(scene);
             s_Loaded.RemoveAll(s => s.Handle == scene.m_Handle);
-            sceneUnloaded?.Invoke(scene);
             if (s_Active == scene && s_Loaded.Count > 0)
                 SetActiveScene(new Scene(s_Loaded[0].Handle));
         }

@@ -17,6 +17,7 @@ Host.Redirects["https://promo-data.example/"] = Host.Redirects["https://cdn.prom
 SystemInfo.deviceUniqueIdentifier = "5f2c9a41d7e3b806";
 SystemInfo.operatingSystem = "Android OS 10 / API-29";
 SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine($"[host] scene loaded: {scene.name} ({mode})");
+Scenes.DebugMode = args.Contains("--debug");
 Scenes.Register();
 Host.Boot(typeof(GameStarter).Assembly, "Startup");
 

@@ -26,6 +26,9 @@ public static class Scenes
     /// <summary>Roots of the last built UIs: "Shared UI" (MenuScreen), "Game UI", "Collection".</summary>
     public static GameObject MenuUi, GameUi, CollectionUi;
 
+    /// <summary>GameConfiguration's debug mode in the next first scene (the start's --debug).</summary>
+    public static bool DebugMode;
+
     static GameObject s_Bumper, s_BadBumper, s_Star, s_Segment, s_Ring, s_LevelUp, s_Pachinko, s_Socket, s_CoinsBumper, s_Score;
     static BallsData s_Balls;
     static MotionPresetScriptable s_Motion;
@@ -46,7 +49,7 @@ public static class Scenes
         texts.EN = Resources.Load<TextAsset>("EN");
         texts.CN = Resources.Load<TextAsset>("CN");
         var config = Add<GameConfiguration>("GameConfiguration");
-        Set(config, "_SRLogger", Go("SR Logger", config.transform));
+        Set(config, "_SRLogger", Go("SR Logger", config.transform), "_debugMode", DebugMode);
         // SoomlaManager keeps this object across scenes; Appsflyer wakes first so every event has its id.
         var services = new GameObject("Services", typeof(SoomlaManager), typeof(IronSourceManager), typeof(AppsflyerExecuter), typeof(SQSExample));
         services.GetComponent<SoomlaManager>().AppKey = "jump-pole-app-key";
@@ -152,7 +155,15 @@ public static class Scenes
             "_button", Btn("Continue", news.transform), "_metadata", Balls);
         var debug = Add<DebugPanel>("Debug Panel", ui);
         var ads = Btn("Ads Button", debug.transform);
-        Set(debug, "_panel", Go("Panel", debug.transform), "_toggleButton", Btn("Toggle", debug.transform), "_adsButton", ads, "_adsBtnText", Text("Text", ads.transform));
+        var tools = Go("Panel", debug.transform).transform;
+        Btn("Delete Progress", tools, debug.DeletePlayerProgression);
+        Btn("Saved Level +1", tools, () => manager.DebugLevelChange(1));
+        Btn("Saved Level -1", tools, () => manager.DebugLevelChange(-1));
+        Btn("Level +1", tools, () => LevelManager.instance.DebugChangeLevel(1));
+        Btn("Level -1", tools, () => LevelManager.instance.DebugChangeLevel(-1));
+        Btn("Superjump", tools, () => Player.instance.DebugSuperjump());
+        Btn("Power Ups", tools, powers.DebugAddPowerups);
+        Set(debug, "_panel", tools.gameObject, "_toggleButton", Btn("Toggle", debug.transform), "_adsButton", ads, "_adsBtnText", Text("Text", ads.transform));
 
         // The ball: its root stays on the pole's axis; PlayerInitializer enables it once the pole turns.
         var ball = Go("Player");

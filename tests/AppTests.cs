@@ -113,7 +113,7 @@ public class AppTests : GameTest, IDisposable
         Assert.False(IronSourceManager.instance.Deliver);
         Assert.Equal("Ads Off", GameText("Debug Panel/Ads Button/Text"));
         Assert.True(PlayerPrefs.HasKey("Player_Progress"));
-        panel.GetComponent<DebugPanel>().DeletePlayerProgression();
+        panel.Find("Panel/Delete Progress").GetComponent<Button>().Press();
         Assert.False(PlayerPrefs.HasKey("Player_Progress"));
     }
 
@@ -125,26 +125,28 @@ public class AppTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void DebugCallsAddPowerUpsSuperJumpAndChangeTheLevel()
+    public void DebugButtonsAddPowerUpsSuperJumpAndChangeTheLevel()
     {
-        Launch();
-        PowerUps.instance.DebugAddPowerups();
+        LaunchInDebugMode();
+        Button Tool(string name) => Scenes.GameUi.transform.Find("Debug Panel/" + name).GetComponent<Button>();
+        Tool("Toggle").Press();
+        Tool("Panel/Power Ups").Press();
         Assert.Equal("1", GameText("Power Ups/Hyper Jump/Amount"));
 
         var ball = Player.instance.transform;
         var y = ball.position.y;
-        Player.instance.DebugSuperjump();
+        Tool("Panel/Superjump").Press();
         Host.Step(20);
         Assert.True(ball.Find("Superjump Particles").GetComponent<ParticleSystem>().isPlaying);
         Assert.True(ball.position.y > y + 10);
 
-        LevelManager.instance.DebugChangeLevel(2);
+        foreach (var level in new[] { "-1", "+1", "+1" }) Tool("Panel/Level " + level).Press();
         Assert.Equal("3", GameText("Level Indicator/Level"));
-        // GameManager saves level 3 as it levels up, so the saved level then goes 3 + 4.
-        GameManager.instance.DebugLevelChange(4);
+        // GameManager saves level 3 as it levels up, so the saved level then goes 3 + 1.
+        Tool("Panel/Saved Level +1").Press();
         Host.Step(3);
-        Assert.Equal(7, PlayerProgression.GetPlayerProgress(false).Level);
-        Assert.Equal("7", GameText("Level Indicator/Level"));
+        Assert.Equal(4, PlayerProgression.GetPlayerProgress(false).Level);
+        Assert.Equal("4", GameText("Level Indicator/Level"));
     }
 
     [Fact]

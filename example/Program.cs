@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Assets.Game.Scripts.Logic;
+using Assets.HyperPromo.Scripts;
 using Assets.Scripts.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,8 +13,8 @@ Host.PrefsPath = Path.Combine(Path.GetTempPath(), "jump-pole-example-prefs.json"
 File.Delete(Host.PrefsPath);
 Application.platform = RuntimePlatform.Android;
 Application.systemLanguage = args.Contains("--cn") ? SystemLanguage.ChineseSimplified : SystemLanguage.English;
-// The promo servers the code names can't be reached here: a setting points them at this machine.
-Host.Redirects["https://promo-data.example/"] = Host.Redirects["https://cdn.promo-data.example/"] = "http://127.0.0.1:9/";
+// The promo servers the code names can't be reached here: a setting points them at their replacement, a folder beside the start.
+Host.Redirects["https://promo-data.example/"] = Host.Redirects["https://cdn.promo-data.example/"] = "file://" + AppContext.BaseDirectory + "PromoServer/";
 SystemInfo.deviceUniqueIdentifier = "5f2c9a41d7e3b806";
 SystemInfo.operatingSystem = "Android OS 10 / API-29";
 SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine($"[host] scene loaded: {scene.name} ({mode})");
@@ -28,6 +29,10 @@ void StepUntil(Func<bool> done, int maxFrames)
 StepUntil(() => SceneManager.GetSceneByBuildIndex(SceneConsts.Game).isLoaded, 300);
 Host.StepSeconds(1.5f);
 Console.WriteLine($"[host] texts: {LocalizationManager.instance.CurrentLanguage}, segments: {UnityEngine.Object.FindObjectsOfType<Segment>().Length}");
+// The Game scene's promo Debugger asks for a promo as it starts.
+var promo = HyperPromoPopup.instance;
+Console.WriteLine(promo != null && promo.gameObject.activeSelf
+    ? $"[host] promo shows: {PlayerPrefs.GetString("last_promo_uuid")} {promo.transform.Find("Popup/Text").GetComponent<TMPro.TextMeshProUGUI>().text}" : "[host] no promo shows");
 
 // A drag to the right turns the pole past 12 degrees: the lobby hides and the ball starts.
 Console.WriteLine("[host] touch drag");

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Game.Scripts.Gameplay;
 using Assets.Game.Scripts.Logic;
 using Assets.Game.Scripts.UI;
+using Assets.HyperPromo.Scripts;
 using Assets.Scripts.UI;
 using AWSSDK.Examples;
 using JellyTools.Appsflyer;
@@ -153,6 +154,7 @@ public static class Scenes
         var debug = Add<DebugPanel>("Debug Panel", ui);
         var ads = Btn("Ads Button", debug.transform);
         Set(debug, "_panel", Go("Panel", debug.transform), "_toggleButton", Btn("Toggle", debug.transform), "_adsButton", ads, "_adsBtnText", Text("Text", ads.transform));
+        Add<Debugger>("Promo Debugger", ui);
 
         // The ball: its root stays on the pole's axis; PlayerInitializer enables it once the pole turns.
         var ball = Go("Player");

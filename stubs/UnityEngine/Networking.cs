@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: WWW and UnityWebRequest. Requests are real HTTP (HttpClient) run
-// on the thread pool; coroutines poll isDone each frame.
+// Stand-in for the Unity engine: WWW and UnityWebRequest. Requests are real HTTP (HttpClient), or
+// file reads for file:// URLs, run on the thread pool; coroutines poll isDone each frame.
 using System;
+using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -38,6 +39,9 @@ namespace UnityEngine
                 foreach (var redirect in Host.Redirects)
                     if (request.RequestUri.AbsoluteUri.StartsWith(redirect.Key))
                         request.RequestUri = new Uri(redirect.Value + request.RequestUri.AbsoluteUri.Substring(redirect.Key.Length));
+                // A file:// URL is read from disk; a missing file fails the request.
+                if (request.RequestUri.IsFile)
+                    return Task.FromResult(new HttpResponseMessage { Content = new ByteArrayContent(File.ReadAllBytes(request.RequestUri.LocalPath)) });
                 return base.SendAsync(request, cancellationToken);
             }
         }

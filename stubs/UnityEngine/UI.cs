@@ -89,23 +89,20 @@ namespace TMPro
 
 namespace UnityEngine.Video
 {
-    /// <summary>Prepare makes it prepared and Play makes it play; its size is the target texture's.</summary>
+    /// <summary>Prepare loads its url, prepared once that succeeds; Play makes it play; its size is the target texture's.</summary>
     public class VideoPlayer : Behaviour
     {
         public string url;
         public RenderTexture targetTexture;
-        [NonSerialized] public bool isPrepared;
         [NonSerialized] public bool isPlaying;
+        WWW m_Load;
 
+        public bool isPrepared => m_Load != null && m_Load.isDone && m_Load.error == null;
         public uint width => isPrepared && targetTexture != null ? (uint)targetTexture.width : 0;
         public uint height => isPrepared && targetTexture != null ? (uint)targetTexture.height : 0;
 
-        public void Prepare() => isPrepared = true;
+        public void Prepare() => m_Load = new WWW(url);
 
-        public void Play()
-        {
-            isPrepared = true;
-            isPlaying = true;
-        }
+        public void Play() => isPlaying = true;
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
         /// <summary>Null on success, else the failure or "404 Not Found".</summary>
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
-        public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
         public bool isDone => m_Task.IsCompleted;
         public override bool keepWaiting => !isDone;
 
@@ -92,7 +91,6 @@ namespace UnityEngine.Networking
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public long responseCode { get; private set; }
-        public string error { get; private set; }
         /// <summary>The connection failed or timed out.</summary>
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
@@ -116,13 +114,10 @@ namespace UnityEngine.Networking
                 using var response = await WWW.Client.GetAsync(url, cancel.Token);
                 responseCode = (long)response.StatusCode;
                 downloadHandler.data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
-                if (isHttpError)
-                    error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 isNetworkError = true;
-                error = cancel.IsCancellationRequested ? "Request timeout" : e.Message;
             }
         }
     }

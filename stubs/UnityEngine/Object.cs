@@ -53,12 +53,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Host.Clone(original, parent, false, null, null);
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => Host.Clone(original, parent, worldPositionStays, null, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => Host.Clone(original, null, true, position, rotation);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
             => Host.Clone(original, parent, true, position, rotation);
 
@@ -73,7 +67,7 @@ namespace UnityEngine
     }
 
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     /// <summary>A part of a GameObject.</summary>
     public class Component : Object
@@ -83,16 +77,14 @@ namespace UnityEngine
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject.transform;
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
+        public string tag => m_GameObject.tag;
 
         public bool CompareTag(string tag) => m_GameObject.tag == tag;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => m_GameObject.SendMessage(methodName, value);
     }
 
     /// <summary>A component that can be enabled; only enabled ones get Update and OnEnable.</summary>
@@ -120,11 +112,9 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(this, routine, null);
+        public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(this, routine);
 
-        public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, null, routine);
-
-        public void StopAllCoroutines() => Host.StopCoroutine(this, null, null);
+        public void StopAllCoroutines() => Host.StopCoroutine(this, null);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -137,7 +127,6 @@ namespace UnityEngine
         [NonSerialized] internal Scene m_Scene;
         [NonSerialized] internal Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {

@@ -14,7 +14,7 @@ namespace Assets.Game.Scripts.Lobby
 
         public static void SetStartScreenOn(bool on)
         {
-            StartScreenOn?.Invoke(on);
+            AnimationUtils.SafeInvoke(StartScreenOn, on);
         }
     }
 }

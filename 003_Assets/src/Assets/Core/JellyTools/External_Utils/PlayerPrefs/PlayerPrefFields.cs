@@ -43,23 +43,10 @@ namespace Assets.Core.JellyTools.External_Utils.PlayerPrefs
         }
     }
 
-    /// <summary>
-    /// Stored as the int 1 or 0.
-    /// </summary>
     public class BooleanPlayerPrefField : PlayerPrefField<bool>
     {
         public BooleanPlayerPrefField(string key, bool defaultValue) : base(key, defaultValue)
         {
-        }
-
-        protected override bool Read()
-        {
-            return Prefs.GetInt(Key) == 1;
-        }
-
-        protected override void Write(bool value)
-        {
-            Prefs.SetInt(Key, value ? 1 : 0);
         }
     }
 

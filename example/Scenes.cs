@@ -431,7 +431,7 @@ public static class Scenes
 
     static GameObject Piece(string name) => Host.BuildPrefab(() => new GameObject(name, typeof(MeshRenderer)));
 
-    static CollectionScreen.Reward Reward(CollectionScreen.RewardType type, int min, int max, int minLevel, int weight, Sprite icon)
+    public static CollectionScreen.Reward Reward(CollectionScreen.RewardType type, int min, int max, int minLevel, int weight, Sprite icon)
         => new CollectionScreen.Reward { RewardType = type, Name = type.ToString(), RewardMinAmount = min, RewardMaxAmount = max,
             EpicMultiplier = 2, MinPlayerLevel = minLevel, Weight = weight, Icon = icon };
 

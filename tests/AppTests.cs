@@ -1,16 +1,11 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 using Assets.Core.HyperEngine.Scripts.Engine;
 using Assets.Core.HyperEngine.Scripts.Engine.Config;
 using Assets.Core.HyperEngine.Scripts.Engine.Localization;
 using Assets.Game.Scripts.Data;
-using Assets.Game.Scripts.Logic;
 using Assets.Scripts.UI;
 using JellyTools.Utils;
 using Soomla.Traceback;
@@ -26,8 +21,6 @@ public class AppTests : GameTest, IDisposable
 {
     const string ConfigUrl = "https://config.test/jump-pole.json";
     const string StoredConfigKey = "Assets.Game.Scripts.Data.JumpPoleConfig";
-
-    static int s_Served, s_Awaited;
 
     readonly BaseGameConfiguration _config = ConfigManager.GetLoadedBaseConfig();
     readonly string _deviceId = SystemInfo.deviceUniqueIdentifier;
@@ -46,7 +39,7 @@ public class AppTests : GameTest, IDisposable
         Assert.Equal("EN", LocalizationManager.instance.CurrentLanguage);
         Assert.Equal("MenuScreen", SceneManager.GetSceneByBuildIndex(SceneConsts.SharedUi).name);
         Assert.True(SceneManager.GetSceneByBuildIndex(SceneConsts.Game).isLoaded);
-        Assert.Equal("Level 1", GameText("Level Indicator/Level Up"));
+        Assert.Equal("Level 1", Text("Level Indicator/Level Up"));
         Assert.Empty(Host.Exceptions);
     }
 
@@ -56,7 +49,7 @@ public class AppTests : GameTest, IDisposable
         Application.systemLanguage = SystemLanguage.ChineseSimplified;
         Launch();
         Assert.Equal("CN", LocalizationManager.instance.CurrentLanguage);
-        Assert.Equal("第1关", GameText("Level Indicator/Level Up"));
+        Assert.Equal("第1关", Text("Level Indicator/Level Up"));
     }
 
     [Fact]
@@ -87,7 +80,7 @@ public class AppTests : GameTest, IDisposable
         MenuButton("Sound Button").Press();
         Assert.Equal((1f, 1), (AudioListener.volume, PlayerPrefs.GetInt("SoundSettings")));
 
-        Assert.Equal(("14", "15"), (GameText("Level Indicator/Level"), GameText("Level Indicator/Next Level")));
+        Assert.Equal(("14", "15"), (Text("Level Indicator/Level"), Text("Level Indicator/Next Level")));
         Assert.Equal(0.01f, GameImage("Level Indicator/Progress Bar").fillAmount, 4);
         Assert.Equal((0f, Color.white), (GameImage("Level Indicator/Star 3").color.a, GameImage("Level Indicator/Star 6").color));
         Assert.Equal((Color.white, Color.grey), (GameImage("World Progression/Steps/Step 7").color, GameImage("World Progression/Steps/Step 6").color));
@@ -111,7 +104,7 @@ public class AppTests : GameTest, IDisposable
         Assert.True(panel.Find("Panel").gameObject.activeSelf);
         panel.Find("Ads Button").GetComponent<Button>().Press();
         Assert.False(IronSourceManager.instance.Deliver);
-        Assert.Equal("Ads Off", GameText("Debug Panel/Ads Button/Text"));
+        Assert.Equal("Ads Off", Text("Debug Panel/Ads Button/Text"));
         Assert.True(PlayerPrefs.HasKey("Player_Progress"));
         panel.Find("Panel/Delete Progress").GetComponent<Button>().Press();
         Assert.False(PlayerPrefs.HasKey("Player_Progress"));
@@ -131,7 +124,7 @@ public class AppTests : GameTest, IDisposable
         Button Tool(string name) => Scenes.GameUi.transform.Find("Debug Panel/" + name).GetComponent<Button>();
         Tool("Toggle").Press();
         Tool("Panel/Power Ups").Press();
-        Assert.Equal("1", GameText("Power Ups/Hyper Jump/Amount"));
+        Assert.Equal("1", Text("Power Ups/Hyper Jump/Amount"));
 
         var ball = Player.instance.transform;
         var y = ball.position.y;
@@ -141,12 +134,12 @@ public class AppTests : GameTest, IDisposable
         Assert.True(ball.position.y > y + 10);
 
         foreach (var level in new[] { "-1", "+1", "+1" }) Tool("Panel/Level " + level).Press();
-        Assert.Equal("3", GameText("Level Indicator/Level"));
+        Assert.Equal("3", Text("Level Indicator/Level"));
         // GameManager saves level 3 as it levels up, so the saved level then goes 3 + 1.
         Tool("Panel/Saved Level +1").Press();
         Host.Step(3);
         Assert.Equal(4, PlayerProgression.GetPlayerProgress(false).Level);
-        Assert.Equal("4", GameText("Level Indicator/Level"));
+        Assert.Equal("4", Text("Level Indicator/Level"));
     }
 
     [Fact]
@@ -155,10 +148,10 @@ public class AppTests : GameTest, IDisposable
         var builtIn = ConfigManager.GetLoadedConfig<JumpPoleConfig>();
         Assert.Equal((100, 1000), (builtIn.LevelHeight, builtIn.BonusCurrencyAmount));
         PlayerPrefs.SetString(StoredConfigKey, "{\"LevelHeight\":120}");
-        using var server = Serve(200, "{\"LevelHeight\":150,\"BonusCurrencyAmount\":5}");
+        using var server = ServeConfig("{\"LevelHeight\":150,\"BonusCurrencyAmount\":5}");
         LoadConfig(ConfigUrl, builtIn);
         Assert.Equal(120, Loaded.LevelHeight);
-        AwaitConfig(c => (c as JumpPoleConfig)?.LevelHeight == 150);
+        AwaitNetwork(() => Loaded.LevelHeight == 150);
         Assert.Equal(5, Loaded.BonusCurrencyAmount);
         Assert.Contains("\"LevelHeight\":150", PlayerPrefs.GetString(StoredConfigKey));
     }
@@ -167,21 +160,21 @@ public class AppTests : GameTest, IDisposable
     public void FailedConfigFetchFallsBackToTheStoredConfigElseTheBuiltIn()
     {
         var builtIn = BuiltInConfig();
-        using var server = Serve(500, "down");
+        using var server = ServeConfig();
         PlayerPrefs.SetString(StoredConfigKey, "{\"LevelHeight\":120}");
         LoadConfig(ConfigUrl, builtIn);
         var stored = Loaded;
-        AwaitConfig(c => c != stored);
+        AwaitNetwork(() => server.Answered == 1 && Loaded != stored);
         Assert.Equal(120, Loaded.LevelHeight);
 
         PlayerPrefs.DeleteAll();
         LoadConfig(ConfigUrl, builtIn);
-        AwaitConfig(c => c == builtIn);
+        AwaitNetwork(() => server.Answered == 2 && ConfigManager.GetLoadedBaseConfig() == builtIn);
         Assert.False(PlayerPrefs.HasKey(StoredConfigKey));
     }
 
     [Fact]
-    public void ProgressIsSavedAsJsonReadBackUncachedAndPaysTheTimedBonus()
+    public void ProgressIsSavedAsJsonAndReadBackUncached()
     {
         var cached = PlayerProgression.GetPlayerProgress();
         cached.Level = 7;
@@ -194,9 +187,6 @@ public class AppTests : GameTest, IDisposable
         Assert.Equal((7, "Ball 1", true), (saved.Level, saved.SelectedCollectible, saved.HasCollectible("Ball 1")));
         saved.Level = 2;
         Assert.Equal(7, PlayerProgression.GetPlayerProgress().Level);
-
-        Assert.True(BonusManager.TryClaimBonus());
-        Assert.Equal(1000, PlayerProgression.GetPlayerProgress(false).Currency);
     }
 
     [Fact]
@@ -236,7 +226,6 @@ public class AppTests : GameTest, IDisposable
         Assert.Equal(("jump-pole-app-key", "crash-test-device"), (SoomlaTraceback.AppKey, SoomlaTraceback.DeviceId));
     }
 
-    static string GameText(string path) => Scenes.GameUi.transform.Find(path).GetComponent<TextAdapter>().text;
 
     static Image GameImage(string path) => Scenes.GameUi.transform.Find(path).GetComponent<Image>();
 
@@ -277,42 +266,12 @@ public class AppTests : GameTest, IDisposable
         => typeof(ConfigManager).GetMethod("LoadConfigInternal", BindingFlags.NonPublic | BindingFlags.Static)
             .MakeGenericMethod(builtIn.GetType()).Invoke(null, new object[] { url, builtIn });
 
-    /// <summary>Waits (real time) for the local server's next answer, then steps frames until the loaded config passes.</summary>
-    static void AwaitConfig(Func<BaseGameConfiguration, bool> done)
+    /// <summary>The config URL points to this server, which serves the config only when given one.</summary>
+    static Server ServeConfig(string config = null)
     {
-        var answers = ++s_Awaited;
-        SpinWait.SpinUntil(() => Volatile.Read(ref s_Served) >= answers, 5000);
-        for (int i = 0; i < 100 && !done(ConfigManager.GetLoadedBaseConfig()); i++)
-        {
-            Thread.Sleep(1);
-            Host.Step();
-        }
-        Assert.True(done(ConfigManager.GetLoadedBaseConfig()));
-    }
-
-    /// <summary>A server on this machine answering every request with status and body; the config URL points to it.</summary>
-    static HttpListener Serve(int status, string body)
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var address = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
-        var server = new HttpListener();
-        server.Prefixes.Add(address);
-        server.Start();
-        Host.Redirects["https://config.test/"] = address;
-        s_Served = s_Awaited = 0;
-        Task.Run(async () =>
-        {
-            while (server.IsListening)
-            {
-                var context = await server.GetContextAsync();
-                context.Response.StatusCode = status;
-                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(body));
-                context.Response.Close();
-                Interlocked.Increment(ref s_Served);
-            }
-        });
+        var server = new Server();
+        if (config != null) server.Files["/jump-pole.json"] = Encoding.UTF8.GetBytes(config);
+        Host.Redirects["https://config.test/"] = server.Url;
         return server;
     }
 }

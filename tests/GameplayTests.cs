@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
-using Assets.Core.HyperEngine.Scripts.Meta;
 using Assets.Game.Scripts.Gameplay;
 using Assets.Scripts.UI;
 using QuadeVo.AtoB;
@@ -16,13 +14,9 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class GameplayTests : GameTest, IDisposable
 {
-    static PlayerProgressData Progress => PlayerProgression.GetPlayerProgress();
-    static PlayerProgressData Saved => PlayerProgression.GetPlayerProgress(false);
     static GameObject Ball => Player.instance.gameObject;
     static Transform Pole => SegmentsCreator.instance.transform;
     static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
-    static Transform Ui(string path) => Scenes.GameUi.transform.Find(path);
-    static string Text(string path) => Ui(path).GetComponent<TextAdapter>().text;
     static float Signed(float degrees) => ((degrees % 360) + 540) % 360 - 180;
     static string Character => Ball.transform.Find("Character").GetChild(0).name;
     /// <summary>The highest level-up trigger: the next level's.</summary>
@@ -48,9 +42,6 @@ public class GameplayTests : GameTest, IDisposable
     /// <summary>The ball hits the object, the contact below its centre (a landing) or above it.</summary>
     static void Hit(GameObject other, bool fromAbove = true)
         => Host.Collide(Ball, other, other.transform.position + (fromAbove ? Vector3.down * 1.5f : Vector3.up), Vector3.down * 10);
-
-    static int Events(string name) => Scenes.Queue.Messages.Select(m => Encoding.UTF8.GetString(Convert.FromBase64String(m)))
-        .Count(m => m.Contains("\"event\":\"" + name + "\""));
 
     [Fact]
     public void LevelIsBuiltOfSegmentsUpToItsLevelUpTriggerAndPolesFollowTheBall()
@@ -116,7 +107,7 @@ public class GameplayTests : GameTest, IDisposable
         Assert.Equal(2, LevelManager.CurrentLevel);
         Assert.Equal(2, Saved.Level);
         Assert.Equal(125, Saved.PlayerSkill);
-        Assert.Equal(1, Events("Level_Up"));
+        Assert.Single(Named("Level_Up"));
         Assert.Equal("2", Text("Level Indicator/Level"));
         Assert.Equal("3", Text("Level Indicator/Next Level"));
         Assert.Equal("Level 2", Text("Level Indicator/Level Up"));

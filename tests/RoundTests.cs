@@ -1,8 +1,5 @@
-using System;
 using System.Linq;
-using System.Text;
 using Assets.Core.HyperEngine.Scripts.Engine;
-using Assets.Core.HyperEngine.Scripts.Meta;
 using Assets.Game.Scripts.Logic;
 using Assets.Scripts.UI;
 using UnityEngine;
@@ -13,10 +10,6 @@ using Xunit;
 /// <summary>The round's end and what comes around it: continue, game over, boxes, balls, power-ups, prize popup, pause.</summary>
 public class RoundTests : GameTest
 {
-    static PlayerProgressData Progress => PlayerProgression.GetPlayerProgress();
-    static PlayerProgressData Saved => PlayerProgression.GetPlayerProgress(false);
-    static Transform Ui(string path) => Scenes.GameUi.transform.Find(path);
-    static string Text(Transform root, string path) => root.Find(path).GetComponent<TextAdapter>().text;
     static void Press(Transform root, string path) => root.Find(path).GetComponent<Button>().Press();
 
     /// <summary>Launches and drags the pole past 12 degrees: the ball starts.</summary>
@@ -42,8 +35,6 @@ public class RoundTests : GameTest
         Host.Step(3);
         return Scenes.CollectionUi.transform;
     }
-
-    static string[] Events() => Scenes.Queue.Messages.Select(m => Encoding.UTF8.GetString(Convert.FromBase64String(m))).ToArray();
 
     [Fact]
     public void FallingBelowTheCameraOffersAContinueWhoseVideoRevivesAfterA321Countdown()
@@ -81,7 +72,7 @@ public class RoundTests : GameTest
         Assert.True(over.gameObject.activeSelf);
         Assert.Equal(10.ToString("N0"), Text(over, "Score"));
         Assert.Equal(500.ToString("N0"), Text(over, "High Score"));
-        Assert.Contains(Events(), e => e.Contains("Round_End") && e.Contains("\"Score\":10"));
+        Assert.Equal(10, (int)Named("Round_End").Single()["properties"]["Score"]);
         Assert.Equal(75, Saved.PlayerSkill);
 
         var round = GameManager.instance;
@@ -211,10 +202,6 @@ public class RoundTests : GameTest
 
     // ---- rules the jobs rest on
 
-    static CollectionScreen.Reward Reward(CollectionScreen.RewardType type, int amount, int minLevel, int weight)
-        => new CollectionScreen.Reward { RewardType = type, Name = type.ToString(), RewardMinAmount = amount, RewardMaxAmount = amount + 1,
-            EpicMultiplier = 2, MinPlayerLevel = minLevel, Weight = weight, Icon = new Sprite() };
-
     [Fact]
     public void BoxRewardIsRolledByWeightAmongTheLevelsEntriesAndCoinsRoundDownToFive()
     {
@@ -222,7 +209,7 @@ public class RoundTests : GameTest
         var ui = OpenCollection();
         var screen = ui.GetComponent<CollectionScreen>();
         Host.Set(screen, "_epicRewardChance", 0f);
-        Host.Set(screen, "_rewards", new[] { Reward(CollectionScreen.RewardType.Coins, 47, 0, 1), Reward(CollectionScreen.RewardType.RedsBreaker, 3, 2, 1000) });
+        Host.Set(screen, "_rewards", new[] { Scenes.Reward(CollectionScreen.RewardType.Coins, 47, 48, 0, 1, new Sprite()), Scenes.Reward(CollectionScreen.RewardType.RedsBreaker, 3, 4, 2, 1000, new Sprite()) });
         Press(ui, "Box Button");
         Assert.Equal("Coins\n\rX45", Text(ui, "Reward/Reward Amount"));
         Assert.Equal(1045, Saved.Currency);
@@ -266,7 +253,7 @@ public class RoundTests : GameTest
         bool offeredAgain = false;
         StepUntil(() => (offeredAgain |= offer.gameObject.activeSelf) || over.gameObject.activeSelf, 1200);
         Assert.False(offeredAgain);
-        Assert.Contains(Events(), e => e.Contains("Round_End") && e.Contains("\"DidContinue\":true"));
+        Assert.True((bool)Named("Round_End").Single()["properties"]["DidContinue"]);
     }
 
     [Fact]

@@ -245,16 +245,11 @@ public class AppTests : GameTest, IDisposable
         switcher.Language = language;
     }
 
-    /// <summary>The first scene as the Inspector would have it with GameConfiguration's debug mode on.</summary>
+    /// <summary>Launches as the start does with --debug: GameConfiguration's debug mode on.</summary>
     static void LaunchInDebugMode()
     {
-        var build = typeof(Scenes).GetMethod("BuildStartup", BindingFlags.NonPublic | BindingFlags.Static);
-        Host.RegisterScene("Startup", Scenes.Startup, () =>
-        {
-            build.Invoke(null, null);
-            Host.Set(UnityEngine.Object.FindObjectOfType<GameConfiguration>(), "_debugMode", true);
-        });
-        Launch();
+        Scenes.DebugMode = true;
+        try { Launch(); } finally { Scenes.DebugMode = false; }
     }
 
     static JumpPoleConfig Loaded => ConfigManager.GetLoadedConfig<JumpPoleConfig>();

@@ -3,11 +3,10 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float s_DeltaTime, s_UnscaledDeltaTime, s_FixedTime;
+        internal static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static bool s_InFixedStep;
 
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;

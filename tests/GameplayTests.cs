@@ -80,6 +80,12 @@ public class GameplayTests : GameTest, IDisposable
         Assert.Equal(1, Scenes.GameUi.transform.localScale.x, 3);
         Assert.False(Ui("Tutorial").gameObject.activeSelf);
         Assert.True(Camera.main.transform.position.y > -3, "the camera follows the ball up from -8");
+
+        // An initializer that starts once the pole has turned enables the ball as well.
+        Ball.AddComponent<PlayerInitializer>();
+        Assert.False(Player.instance.enabled);
+        Host.Step();
+        Assert.True(Player.instance.enabled);
     }
 
     [Fact]
@@ -178,10 +184,14 @@ public class GameplayTests : GameTest, IDisposable
         Host.Trigger(socket.gameObject, Ball, "Stay");
         StepUntil(() => Progress.Currency == coins + 20);
         Assert.Equal(0, Signed(socket.transform.parent.eulerAngles.y), 1);
+        var socketTurn = Pole.eulerAngles.y;
 
         StepUntil(() => Ui("Double Bonus/Panel").gameObject.activeSelf);
         Assert.Equal("+20", Text("Double Bonus/Panel/Prize"));
         Ui("Double Bonus/Panel/Close").GetComponent<Button>().Press();
+        // The next drag turns on from the socket's angle.
+        Scenes.Drag(25);
+        Assert.Equal(Signed(socketTurn - 10), Signed(Pole.eulerAngles.y), 1);
         StepUntil(() => Reacher != null);
         Assert.True(stage == null);
         Assert.Contains(Pole.Cast<Transform>(), t => t.name.StartsWith("Bumpers Ring") && t.position.y == 110);
@@ -299,6 +309,21 @@ public class GameplayTests : GameTest, IDisposable
             Object.Destroy(design.gameObject);
             Host.Step();
         }
+    }
+
+    [Fact]
+    public void CoinsOfATypeWithNoBodyFlyNoneAndTheirSenderStillFinishes()
+    {
+        LaunchAt(1);
+        Host.Set(Object.FindObjectOfType<AtoBFxController>(), "_bodies", new ItemsBodies());
+        var coin = Spawn(Scenes.StarPrefab, 30);
+        bool finished = false;
+        coin.GetComponent<AtoBSender>().FinishedAllItems += () => finished = true;
+        Host.Step();
+        Host.Collide(coin, Ball, coin.transform.position, Vector3.up);
+        StepUntil(() => finished, 60);
+        Assert.Empty(All<AtoBItem>());
+        Assert.Equal(0, Progress.Currency);
     }
 
     [Fact]

@@ -1,7 +1,9 @@
 using System.Linq;
 using Assets.Core.HyperEngine.Scripts.Engine;
+using Assets.Core.HyperEngine.Scripts.Meta;
 using Assets.Game.Scripts.Logic;
 using Assets.Scripts.UI;
+using JellyTools.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -72,6 +74,8 @@ public class RoundTests : GameTest
         Assert.True(over.gameObject.activeSelf);
         Assert.Equal(10.ToString("N0"), Text(over, "Score"));
         Assert.Equal(500.ToString("N0"), Text(over, "High Score"));
+        Assert.False(over.Find("Box/Box info").gameObject.activeSelf);
+        Assert.Equal("继续", Text(over, "Play Again/Retry text"));
         Assert.Equal(10, (int)Named("Round_End").Single()["properties"]["Score"]);
         Assert.Equal(75, Saved.PlayerSkill);
 
@@ -91,8 +95,10 @@ public class RoundTests : GameTest
         var ui = OpenCollection();
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("开", Text(ui, "Price"));
+        Assert.Equal("继续", Text(ui, "Reward/Collect/Collect Text"));
 
         Press(ui, "Box Button");
+        Assert.False(ui.Find("Reward/Amount").gameObject.activeSelf);
         var reward = Text(ui, "Reward/Reward Amount").Split("\n\rX");
         int amount = int.Parse(reward[1]);
         // The free box claims the timed bonus, which pays its own coins too.
@@ -175,28 +181,35 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void ResumingFromPauseCounts321ThenEasesTimeBackWithSqueezeResetAndUiScaledBack()
+    public void ResumingFromPauseCounts321ThenEasesTimeBackWithSqueezeResetAndTheUiScaleKept()
     {
-        StartRound();
+        // Before the round the enlarged UI and its tutorial stay.
+        Launch();
+        var ui = Scenes.GameUi.transform;
+        Host.Pause(true);
+        Host.Pause(false);
+        Host.StepSeconds(4.5f);
+        Assert.Equal(2.2f, ui.localScale.x, 3);
+        Assert.True(Ui("Tutorial").gameObject.activeSelf);
+
+        StartRound(false);
         Host.StepSeconds(0.7f);
         var body = Player.instance.transform.Find("Character");
         Assert.NotEqual(Vector3.one, body.localScale);
         Host.Pause(true);
         Assert.Equal(Vector3.one, body.localScale);
 
-        var ui = Scenes.GameUi.transform;
         Host.Pause(false);
         var count = Ui("Resume Countdown/Count");
         Assert.Equal("3", count.GetComponent<TextAdapter>().text);
         Assert.Equal(0, Time.timeScale);
-        Assert.Equal(2.2f, ui.localScale.x, 3);
         Host.StepSeconds(2.05f);
         Assert.Equal("1", count.GetComponent<TextAdapter>().text);
         Host.StepSeconds(1);
         Assert.False(count.gameObject.activeSelf);
         Host.StepSeconds(0.5f);
         Assert.InRange(Time.timeScale, 0.3f, 0.7f);
-        Assert.InRange(ui.localScale.x, 1.1f, 2.1f);
+        Assert.Equal(1f, ui.localScale.x, 3);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -233,6 +246,7 @@ public class RoundTests : GameTest
         var popup = ui.Find("Missing Coins").gameObject;
         Press(ui, "Box Button");
         Assert.True(popup.activeSelf);
+        Assert.False(popup.transform.Find("Title").gameObject.activeSelf || popup.transform.Find("No videos").gameObject.activeSelf);
         Assert.Equal(300, Progress.Currency);
 
         Press(ui, "Video Button");
@@ -241,6 +255,28 @@ public class RoundTests : GameTest
         Assert.False(popup.activeSelf);
         Host.StepSeconds(1);
         Assert.True(SceneManager.GetSceneByBuildIndex(SceneConsts.Collection).isLoaded);
+    }
+
+    [Fact]
+    public void BallsMissingFromTheSavedCollectionStillGetTheirTiles()
+    {
+        Progress.CollectiblesProgression.Add(new CollectiblesProgression { CharacterID = "Ball 1" });
+        Launch();
+        var items = OpenCollection().Find("Items");
+        Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7", "8" }, items.Cast<Transform>().Select(i => Text(i, "Count")));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void BonusCountdownKeepsOneTimerThroughRefreshesAndEndsReady()
+    {
+        Launch();
+        PlayerPrefs.SetString("LastBonusTime", JsonUtil.Serialize(System.DateTime.Now.AddSeconds(2 - 3600)));
+        var ui = OpenCollection();
+        ui.Find("Items").GetChild(1).GetComponent<Button>().Press();
+        Host.StepSeconds(3);
+        Assert.Equal("开!", Text(ui, "Bonus Time"));
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]

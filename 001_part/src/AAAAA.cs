@@ -43,6 +43,6 @@ public class AAAAA : MonoBehaviour
             Layers[i].localPosition = new Vector3(NearestPoint.x, NearestPoint.y, Layers[i].localPosition.z) + PivotPoint;
 
         }
-        Debug.DrawRay(Cam.transform.position, Cam.transform.position + CamToThis * 400, Color.red);
+        Debug.DrawRay(Cam.transform.position, CamToThis * 400, Color.red);
     }
 }

@@ -69,10 +69,11 @@ using UnityEngine;
         
         /// <summary>
         /// Flies one item along the segment with randomized offset, spin, scale and duration. Null
-        /// items exit early without removing their holder entry, so the caller's wait never ends.
+        /// items exit early, removing their holder entry so the caller's wait still ends.
         /// </summary>
         public static IEnumerator AnimationProcess(AtoBItem item, BezierSegment biser, MotionData motionData, MonoBehaviour mono, List<bool> coroutinsHolder, Action<AtoBItem> onReleaseItem, Action onComplete = null, bool reverse = false) {
             if (item == null) {
+                coroutinsHolder.RemoveAt(0);
                 yield break;
             }
             item.gameObject.SetActive(true);
@@ -123,7 +124,7 @@ using UnityEngine;
         
         /// <summary>
         /// Editor-only visual: tangents in green, and the curve as steps straight blue lines from
-        /// point A.
+        /// point A to point B.
         /// </summary>
         private static void DebugDrawBiser(BezierSegment biser, int steps) {
             Debug.DrawLine(biser.PointA.Point,  biser.PointA.Tangent, Color.green);
@@ -131,7 +132,7 @@ using UnityEngine;
 
             var previousPoint = biser.PointA.Point;
 
-            for (int i = 0; i < steps; i++) {
+            for (int i = 1; i <= steps; i++) {
                 var point = biser.EvaluatePosition(i / (float)steps);
                 Debug.DrawLine(previousPoint, point, Color.blue);
                 previousPoint = point;

@@ -15,19 +15,18 @@ public class Breather : MonoBehaviour {
 
     private Vector3 baseScale;
     void Start() {
+        baseScale = transform.localScale;
         if (UntilClicked) {
-            // Already clicked in an earlier session, so baseScale is never captured and Dismiss
-            // restores whatever Vector3 default it holds.
+            // Already clicked in an earlier session: no click listener, and it never breathes.
             if (PlayerPrefs.GetInt(gameObject.name, 0) == 1) {
                 return;
             }
             GetComponent<Button>().onClick.AddListener(OnClick);
         }
-        baseScale = transform.localScale;
     }
 
     void OnEnable() {
-        Breath();
+        StartCoroutine(DelayedStart());
     }
 
     void OnDisable() {
@@ -46,6 +45,9 @@ public class Breather : MonoBehaviour {
 
     IEnumerator DelayedStart() {
         yield return new WaitForSecondsRealTime(StartDelay);
+        if (UntilClicked && PlayerPrefs.GetInt(gameObject.name, 0) == 1) {
+            yield break;
+        }
 
         Breath();
     }
@@ -54,7 +56,7 @@ public class Breather : MonoBehaviour {
     /// Ignores time scale so the pulse keeps running while the game is paused.
     /// </summary>
     void Breath() {
-        LeanTween.scale(gameObject, Vector3.one * ScaleAmount, Duration).setEase(LeanTweenType.easeInOutSine).
+        LeanTween.scale(gameObject, baseScale * ScaleAmount, Duration).setEase(LeanTweenType.easeInOutSine).
             setLoopPingPong().
             setIgnoreTimeScale(true);
     }

@@ -30,6 +30,9 @@ public class CharacterParticles : MonoBehaviour {
     }
 
     private void OnCoinsBump(int coins, Vector3 arg2) {
+        if (_particlesOnBump == null) {
+            return;
+        }
         // Emits in proportion to the coin count, e.g. 20 * 3 / 6 = 10 particles for three coins;
         // integer division gives zero below 6 / 20 of a coin.
         _particlesOnBump.Emit(_emitOnBump * coins / 6);
@@ -71,6 +74,9 @@ public class CharacterParticles : MonoBehaviour {
     void OnBump(int bonusLevel) {
         if (bonusLevel == 0) {
             OnRegularJump();
+            return;
+        }
+        if (_particlesOnBump == null) {
             return;
         }
         // Higher bonus levels emit fewer particles: 20 / 4 = 5 at level 4.

@@ -53,7 +53,7 @@ public class CharacterSqueeze : MonoBehaviour {
 
         // Rejects extreme scales; _lastY is then left unchanged, so the next step measures from
         // the older position.
-        if (Mathf.Abs(x) > 3 || Mathf.Abs(y) > 3) {
+        if (Mathf.Abs(x) > _sizeLimit || Mathf.Abs(y) > _sizeLimit) {
             return;
         }
 

@@ -110,7 +110,7 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
         RefreshClaimBonusButtonStatus();
 
 
-        Transform[] ts = _rewardContainer.GetComponentsInChildren<Transform>();
+        Transform[] ts = _rewardContainer.GetComponentsInChildren<Transform>(true);
         for (int i = 0; i < ts.Length; i++)  //遍历  
         {
             Debug.Log("收集=" + ts[i].name);
@@ -159,7 +159,8 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
         }
 
         // Rounds up so a wait of 0.2 s still counts as 1 s and does not show 0 while the bonus is
-        // not yet ready.
+        // not yet ready. A timer from an earlier refresh is stopped first.
+        _timer?.Dispose();
         _timer = new Timer(
             Mathf.CeilToInt((float)timeOfClaim.TotalSeconds),
             OnBonusTickCallback, true,
@@ -305,13 +306,12 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
         }
 
         // The upper bound is exclusive, so the roll is in 0..totalWeight-1. With weights 5 and 5,
-        // a roll of 0..5 picks the first entry and 6..9 the second.
+        // a roll of 0..4 picks the first entry and 5..9 the second.
         var randomNumber = UnityEngine.Random.Range(0, totalWeight);
         foreach (var reward in availableRewards)
         {
             randomNumber -= reward.Weight;
-            // Using <= means a roll of 0 always selects the first available entry.
-            if (randomNumber <= 0)
+            if (randomNumber < 0)
             {
                 _selectedReward = reward;
                 // The integer Range excludes the max, so RewardMaxAmount itself is never rolled
@@ -380,6 +380,7 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
         {
             Destroy(child.gameObject);
         }
+        _items.Clear();
 
         foreach (var currentCollectible in _data.Balls.OrderBy(c => c.WorldIndex))
         {
@@ -465,7 +466,7 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
 
     void OnNoMoney()
     {
-        Transform[] btn = _missingCoinsPopup.GetComponentsInChildren<Transform>();
+        Transform[] btn = _missingCoinsPopup.GetComponentsInChildren<Transform>(true);
         for (int i = 0; i < btn.Length; i++)  //遍历  
         {
             Debug.Log("收集没钱=" + btn[i].name);

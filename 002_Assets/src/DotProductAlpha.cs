@@ -34,7 +34,7 @@ public class DotProductAlpha : MonoBehaviour {
         var dotter  = (Vector3.Dot(Camera.main.transform.forward + Camera.main.transform.right, _comparedObject.forward) / 2f) + 0.5f;
 
         // Wraps with the offset so the curve is sampled within [0, 1).
-        currentColor.a = _alphaCurve.Evaluate((dotter + _offset) % 1) * power;
+        currentColor.a = _alphaCurve.Evaluate(((dotter + _offset) % 1 + 1) % 1) * power;
 
         // Faint values are cut to zero so a near-invisible sprite doesn't linger.
         if (currentColor.a < 0.15f) {

@@ -65,7 +65,7 @@ public class LevelManager : Assets.Core.HyperEngine.Scripts.UnityObjects.HyperBe
         segsCreator.StartCreation();
         Player.Bump += CheckForLevel;
 
-        foreach (Transform child in _newWorldAnnouncement.GetComponentsInChildren<Transform>())
+        foreach (Transform child in _newWorldAnnouncement.GetComponentsInChildren<Transform>(true))
         {
             Debug.Log("解锁=" + child.name);
             if (child.name.Contains("TMP SubMeshUI"))
@@ -110,8 +110,9 @@ public class LevelManager : Assets.Core.HyperEngine.Scripts.UnityObjects.HyperBe
         CurrentLevel++;
         _worldIndex = CalculateWorldIndex();
         // Saved progression stores the highest world reached.
-        if (_worldIndex > Progression.World) StartCoroutine(NewWorldAnnouncement());
+        if (_worldIndex > Progression.World)
         {
+            StartCoroutine(NewWorldAnnouncement());
             Progression.World = _worldIndex;
             PlayerProgression.SavePlayerProgress(Progression);
         }

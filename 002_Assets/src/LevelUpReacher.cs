@@ -26,10 +26,6 @@ public class LevelUpReacher : MonoBehaviour
         LevelReached.SafeInvoke();
         // Dropping all subscribers means listeners are told only once, even from another trigger.
         LevelReached = null;
-        if (SegmentsCreator.instance.IsPachinkoLevel(LevelManager.CurrentLevel)) {
-            // Destroy happens at end of frame, so the steps below still run.
-            Destroy(gameObject);    
-        }
 
         TimeManager.instance.SlowMoAndBack();
         CameraController.instance.ShakeCanera(1f);
@@ -51,6 +47,10 @@ public class LevelUpReacher : MonoBehaviour
         foreach (var sender in _senders) {
             sender.StartFx();
             yield return null;
+        }
+        // On a bonus stage the trigger goes once every sender has started.
+        if (SegmentsCreator.instance.IsPachinkoLevel(LevelManager.CurrentLevel)) {
+            Destroy(gameObject);    
         }
     }
 }

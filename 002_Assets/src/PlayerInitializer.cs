@@ -14,10 +14,13 @@ public class PlayerInitializer : MonoBehaviour
 
     private void Start()
     {
-        // If already rotated at Start, Player is left disabled here.
         if (!SegmentsCreator.instance.RotatedToStart)
         {
             StartCoroutine(WaitForButtonsHide());            
+        }
+        else
+        {
+            _player.enabled = true;
         }
     }
 

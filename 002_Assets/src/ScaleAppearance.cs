@@ -10,9 +10,8 @@ public class ScaleAppearance : MonoBehaviour {
     [SerializeField]
     bool SetBaseToVector3one;
 
-    void Start() {
-        // Captured in Start, which runs after the first OnEnable, so the first pop-in targets
-        // Vector3.one.
+    void Awake() {
+        // Captured in Awake, before the first OnEnable sets the scale to zero.
         baseScale = SetBaseToVector3one ? Vector3.one : transform.localScale;
     }
 

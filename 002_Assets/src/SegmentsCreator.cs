@@ -224,12 +224,13 @@ public class SegmentsCreator : HyperBehaviour<JumpPoleConfig>
 
         // The push decays from force to 0 and is scaled by 22 per frame in RotatePole, so force 1
         // starts at 22 degrees per frame.
-        LeanTween.value(force, 0, duration).setEase(ease).setOnUpdate((float side) => sideBumpRotation = side * 22).setOnComplete(() => sideBumpRotation = 0);
+        LeanTween.value(gameObject, force, 0, duration).setEase(ease).setOnUpdate((float side) => sideBumpRotation = side * 22).setOnComplete(() => sideBumpRotation = 0);
     }
 
-    public void RotateToTransform(Transform t, float duration = 1f)
+    public void RotateToTransform(Transform t, float duration = 0.3f)
     {
         if (LeanTween.isTweening(gameObject)) LeanTween.cancel(gameObject);
+        sideBumpRotation = 0;
         // Snaps the socket's angle to the nearest 45 degrees, for example 100 to 90.
         var y = Mathf.Round(t.localRotation.eulerAngles.y / 45) * 45f;
 
@@ -238,8 +239,10 @@ public class SegmentsCreator : HyperBehaviour<JumpPoleConfig>
         _isEndedPachinko = true;
         var originRot = rotationTarget.localRotation;
         var rotation = Quaternion.Euler(0f, -(_pachinkoRotation + y), 0f);
+        // The next drag turns on from the socket's angle.
+        yRot = -(_pachinkoRotation + y);
 
-        LeanTween.value(rotationTarget.gameObject, 0, 1, 0.3f).setEaseInOutSine()
+        LeanTween.value(rotationTarget.gameObject, 0, 1, duration).setEaseInOutSine()
         .setOnUpdate(
             (float l) => rotationTarget.localRotation = Quaternion.Lerp(originRot, rotation, l)
         );

@@ -27,6 +27,7 @@ public class Socket : MonoBehaviour
     private bool _didCollect;
     private bool _didLand;
     private int _stayScore;
+    private bool _isBlinking;
     private void Start()
     {
         _sender = GetComponent<AtoBSender>();
@@ -94,6 +95,9 @@ public class Socket : MonoBehaviour
     private IEnumerator BlinkSequence()
     {
         _landParticles.Play();
+        // A bounce during a blink does not start another, which would keep white as its colour.
+        if (_isBlinking) yield break;
+        _isBlinking = true;
         var originalColor = _renderer.material.color;
         for (int i = 0; i < 20; i++)
         {
@@ -106,6 +110,7 @@ public class Socket : MonoBehaviour
         }
 
         _renderer.material.color = originalColor;
+        _isBlinking = false;
     }
     private void OnDestroy()
     {

@@ -36,7 +36,7 @@ public class UIScaler : MonoBehaviour {
     private void OnApplicationPause(bool paused) {
         if (!paused) {
             if(_wasInPause) {
-                if(SegmentsCreator.instance.RotatedToStart) {
+                if(!SegmentsCreator.instance.RotatedToStart) {
                     transform.localScale = Vector3.one * 2.2f;
                     StartCoroutine(WaitForButtonsHide());
                     _wasInPause = false;

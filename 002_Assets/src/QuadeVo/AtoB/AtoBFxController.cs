@@ -51,7 +51,7 @@ namespace QuadeVo.AtoB
             for (int i = 0; i < count; i++)
             {
                 var item = CreateItem(itemBasePrefab, pos, type);
-                item.gameObject.SetActive(false);
+                if (item != null) item.gameObject.SetActive(false);
                 items.Add(item);
             }
 

@@ -15,7 +15,7 @@ namespace QuadeVo.AtoB
 
         private void ClearHolder()
         {
-            for (int i = BodyHolder.childCount - 1; i > 0; i--)
+            for (int i = BodyHolder.childCount - 1; i >= 0; i--)
             {
                 Destroy(BodyHolder.GetChild(i).gameObject);
             }

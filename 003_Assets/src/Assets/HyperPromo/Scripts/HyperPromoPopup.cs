@@ -93,9 +93,8 @@ namespace Assets.HyperPromo.Scripts
                 
                 if (!hasSpecificSize)
                 {
-                    // The scale factor comes from the render texture width, while the popup size
-                    // comes from the video width and height.
-                    float widthAdjusmentFactor = ((float) _image.texture.width)/maxWidth;
+                    // Scales the video to maxWidth, as the image above.
+                    float widthAdjusmentFactor = ((float) _videoPlayer.width)/maxWidth;
                     _popupRectTransform.sizeDelta = new Vector2(Mathf.Max(_originalSize.x, _videoPlayer.width / widthAdjusmentFactor),
                         _originalSize.y + _videoPlayer.height / widthAdjusmentFactor);
                 }

@@ -12,7 +12,7 @@ namespace Assets.Game.Scripts.Logic
         {
             _scoreText.text = score.ToString("N0");
             _highScoreText.text = highScore.ToString("N0");
-            foreach(Transform t in GetComponentsInChildren<Transform>())
+            foreach(Transform t in GetComponentsInChildren<Transform>(true))
             {
                 Debug.Log("游戏结束="+t.name);
                 if(t.name == "Box info") t.gameObject.SetActive(false);

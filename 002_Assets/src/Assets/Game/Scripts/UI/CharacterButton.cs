@@ -51,9 +51,9 @@ namespace Assets.Game.Scripts.UI {
         private void Refresh() {
             PlayerProgressData progress = PlayerProgression.GetPlayerProgress(true);
  
-            // Find returns null when no entry has this ID, and reading CurrentAmount would then
-            // throw. World 0 characters are unlocked without any count.
-            if(progress.CollectiblesProgression.Find(c => c.CharacterID == _characterID).CurrentAmount >= _requiredWorld || _requiredWorld == 0) {
+            // Find returns null when no entry has this ID, and the comparison is then false. World 0
+            // characters are unlocked without any count.
+            if(progress.CollectiblesProgression.Find(c => c.CharacterID == _characterID)?.CurrentAmount >= _requiredWorld || _requiredWorld == 0) {
                 if(!progress.Collectibles.Contains(_characterID)) {
                     // This adds to the loaded progress object only; nothing here saves it.
                     progress.Collectibles.Add(_characterID);

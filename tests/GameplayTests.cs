@@ -233,7 +233,7 @@ public class GameplayTests : GameTest, IDisposable
         }
         var front = Layer(5);
         var back = Layer(-5);
-        root.AddComponent<AAAAA>().Cam = cam;
+        root.AddComponent<ParallaxLayers>().Cam = cam;
         Host.Step();
         Assert.Equal(new Vector3(1, 2, 5), front.localPosition);
         cam.transform.position = new Vector3(4, 0, -10);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class AAAAA : MonoBehaviour
+public class ParallaxLayers : MonoBehaviour
 {
     public Camera Cam;
     public List<Transform> Layers;

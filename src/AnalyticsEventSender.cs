@@ -110,7 +110,7 @@ public class AnalyticsEventSender : MonoSingleton<AnalyticsEventSender>
     IEnumerator WaitTestForQuitAfterAd()
     {
         float waitTime = 45f;
-        yield return new WaitForSecondsRealTime(waitTime);
+        yield return new WaitForSecondsRealtime(waitTime);
 
         if (_pausedForAd)
         {

@@ -44,7 +44,7 @@ public class Breather : MonoBehaviour {
     }
 
     IEnumerator DelayedStart() {
-        yield return new WaitForSecondsRealTime(StartDelay);
+        yield return new WaitForSecondsRealtime(StartDelay);
         if (UntilClicked && PlayerPrefs.GetInt(gameObject.name, 0) == 1) {
             yield break;
         }

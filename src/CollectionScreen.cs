@@ -139,7 +139,7 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
 
     IEnumerator OpenRateUs()
     {
-        yield return new WaitForSecondsRealTime(1f);
+        yield return new WaitForSecondsRealtime(1f);
         RateGame.instance.TriggerRating();
     }
 
@@ -223,7 +223,7 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
     IEnumerator DelayedUnload()
     {
         // Real time is needed because timeScale is 0 here. A scaled wait would never finish.
-        yield return new WaitForSecondsRealTime(.7f);
+        yield return new WaitForSecondsRealtime(.7f);
         // Unpause before unloading, or the game would stay frozen after the screen goes away.
         Time.timeScale = 1;
         _isClosing = false;

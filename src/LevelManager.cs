@@ -138,10 +138,10 @@ public class LevelManager : Assets.Core.HyperEngine.Scripts.UnityObjects.HyperBe
         if(!_promotionText.isActiveAndEnabled) yield break;
 
 
-        yield return new WaitForSecondsRealTime(2.8f);
+        yield return new WaitForSecondsRealtime(2.8f);
 
         GenericAnimations.FadeText(_promotionText, 0, 0.4f);
-        yield return new WaitForSecondsRealTime(1.5f);
+        yield return new WaitForSecondsRealtime(1.5f);
 
         _promotionText.gameObject.SetActive(false);
     }

@@ -47,7 +47,7 @@ public class LobbyButtons : MonoBehaviour
     IEnumerator ReEnableCollection()
     {
         // Real time, because the collection screen sets timeScale to 0.
-        yield return new WaitForSecondsRealTime(2f);
+        yield return new WaitForSecondsRealtime(2f);
         _collectionButton.interactable = true;
     }
 

@@ -427,7 +427,7 @@ public class Player : HyperBehaviour<JumpPoleConfig>
         // follows after 0.5s only if speed is still below 30.
         _rb.AddForce(Vector3.up * 100f, ForceMode.VelocityChange);
 
-        yield return new WaitForSecondsRealTime(0.5f);
+        yield return new WaitForSecondsRealtime(0.5f);
         if (_rb.velocity.magnitude < 30f)
         {
             _rb.AddForce(Vector3.up * 100f, ForceMode.VelocityChange);
@@ -637,7 +637,7 @@ public class Player : HyperBehaviour<JumpPoleConfig>
 
     private IEnumerator DelayedSummonHelper(float delay = 1.5f)
     {
-        yield return new WaitForSecondsRealTime(delay);
+        yield return new WaitForSecondsRealtime(delay);
         SummonHelperBumper();
     }
 

@@ -45,17 +45,17 @@ public class ResumeCountdown : MonoBehaviour {
         Animate();
  
         // Real-time waits are needed because timeScale is 0 here; scaled waits would never end.
-        yield return new WaitForSecondsRealTime(1);
+        yield return new WaitForSecondsRealtime(1);
  
         _countdownText.text = "2";
         Animate();
  
-        yield return new WaitForSecondsRealTime(1);
+        yield return new WaitForSecondsRealtime(1);
  
         _countdownText.text = "1";
         Animate();
  
-        yield return new WaitForSecondsRealTime(1);
+        yield return new WaitForSecondsRealtime(1);
  
         _countdownText.gameObject.SetActive(false);
  

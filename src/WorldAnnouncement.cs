@@ -38,7 +38,7 @@ public class WorldAnnouncement : MonoBehaviour {
  
     private IEnumerator DelayedRevealImage(Sprite sprite) {
         // Real-time wait, because the game is paused by SetPause(true) in Start.
-        yield return new WaitForSecondsRealTime(1);
+        yield return new WaitForSecondsRealtime(1);
  
         _thumbnail.transform.localScale = Vector3.one * 1.2f;
  

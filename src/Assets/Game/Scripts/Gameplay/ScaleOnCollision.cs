@@ -33,7 +33,7 @@ namespace Assets.Game.Scripts.Gameplay
 
         private IEnumerator RandomAppearance()
         {
-            yield return new WaitForSecondsRealTime(Random.Range(0f, 0.5f*_appearanceRandomDurationMultiplier));
+            yield return new WaitForSecondsRealtime(Random.Range(0f, 0.5f*_appearanceRandomDurationMultiplier));
             LeanTween.scale(target.gameObject, baseScale, 0.4f*_appearanceRandomDurationMultiplier).setEase(LeanTweenType.easeOutElastic);
         }
 

@@ -4,7 +4,7 @@ public class GameStarter : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // The argument selects which sub-scene the shared UI loads at launch.
-        MonoSingleton<SharedUi>.instance.LoadSubScene(2);
+        MonoSingleton<SharedUi>.instance.LoadSubScene(SceneConsts.Game);
         Debug.Log("开始游戏");
     }
 	

@@ -29,7 +29,7 @@ public class CharacterParticles : MonoBehaviour {
         }
     }
 
-    private void OnCoinsBump(int coins, Vector3 arg2) {
+    private void OnCoinsBump(int coins, Vector3 position) {
         if (_particlesOnBump == null) {
             return;
         }

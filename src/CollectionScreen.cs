@@ -466,13 +466,13 @@ public class CollectionScreen : HyperBehaviour<BaseGameConfiguration>
 
     void OnNoMoney()
     {
-        Transform[] btn = _missingCoinsPopup.GetComponentsInChildren<Transform>(true);
-        for (int i = 0; i < btn.Length; i++)  //遍历  
+        Transform[] children = _missingCoinsPopup.GetComponentsInChildren<Transform>(true);
+        for (int i = 0; i < children.Length; i++)  //遍历  
         {
-            Debug.Log("收集没钱=" + btn[i].name);
-            if (btn[i].name == "Title"|| btn[i].name == "No videos")
+            Debug.Log("收集没钱=" + children[i].name);
+            if (children[i].name == "Title"|| children[i].name == "No videos")
             {
-                btn[i].gameObject.SetActive(false);
+                children[i].gameObject.SetActive(false);
             }
 
        

@@ -87,15 +87,15 @@ public class ContinueScreen : MonoBehaviour
     private void Update()
     {
         // A fraction of the countdown. With Cooldown 4, 2 s elapsed gives 0.5 and a half-full bar.
-        var elapsedTime = (Time.time - _startTime) / Cooldown;
-        if (elapsedTime >= 1)
+        var elapsedFraction = (Time.time - _startTime) / Cooldown;
+        if (elapsedFraction >= 1)
         {
             // Fires on every frame once the time is up, until the screen is disabled.
             GameOver();
             return;
         }
 
-        fillFront.fillAmount = 1f - elapsedTime;
+        fillFront.fillAmount = 1f - elapsedFraction;
         if (fillBack != null)
         {
             // The back bar runs slightly ahead of the front one so a thin edge stays visible.

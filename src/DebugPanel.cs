@@ -40,9 +40,9 @@ public class DebugPanel : MonoBehaviour
 
     void OnToggleAds()
     {
-        var control = !IronSourceManager.instance.Deliver;
-        IronSourceManager.instance.Deliver = control;
-        _adsBtnText.text = control ? "Ads On" : "Ads Off";
+        var adsOn = !IronSourceManager.instance.Deliver;
+        IronSourceManager.instance.Deliver = adsOn;
+        _adsBtnText.text = adsOn ? "Ads On" : "Ads Off";
     }
 
     void OnTogglePanel()

@@ -33,29 +33,29 @@ public class LevelIndicator : MonoSingleton<LevelIndicator>
         ShowLevelUpMessage(LevelManager.CurrentLevel);
     }
 
-    private void LevelChanged(int i)
+    private void LevelChanged(int level)
     {
         // A pachinko level reached high up shows the bonus banner instead. OnEndedPachinko shows
         // the level message once the transaction ends.
-        if (SegmentsCreator.instance.IsPachinkoLevel(i) && Player.instance.transform.position.y > 30f)
+        if (SegmentsCreator.instance.IsPachinkoLevel(level) && Player.instance.transform.position.y > 30f)
         {
             _bonusLevelDeclarer.Show();
             return;
         }
 
-        ShowLevelUpMessage(i);
+        ShowLevelUpMessage(level);
     }
 
-    void ShowLevelUpMessage(int i)
+    void ShowLevelUpMessage(int level)
     {
-        _levelText.text = i.ToString();
-        _nextLevelText.text = (i + 1).ToString();
+        _levelText.text = level.ToString();
+        _nextLevelText.text = (level + 1).ToString();
         // Sets the progress bar denominator for the new level.
         requirement = LevelManager.instance.LevelHeight;
         ResetProgressBar();
         // The localized value must contain {0} for the level number.
         string levelTranslation = LocalizationManager.instance != null ? LocalizationManager.instance.GetLocalizedValue("Level") : "Level {0}";
-        levelUpNotifier.text = string.Format(levelTranslation, i.ToString());
+        levelUpNotifier.text = string.Format(levelTranslation, level.ToString());
         GenericAnimations.FadeText(levelUpNotifier, 1f, 0.1f);
         StartCoroutine(DelayedHide());
     }
@@ -67,9 +67,9 @@ public class LevelIndicator : MonoSingleton<LevelIndicator>
         GenericAnimations.FadeText(levelUpNotifier, 0f, 0.4f);
     }
 
-    private void LevelProgressed(int i)
+    private void LevelProgressed(int playerHeight)
     {
-        currentStatus = i;
+        currentStatus = playerHeight;
         UpdateProgressBar();
     }
 

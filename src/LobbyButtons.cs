@@ -24,13 +24,13 @@ public class LobbyButtons : MonoBehaviour
         _rateUsButton.transform.parent.gameObject.SetActive(false);
         _collectionButton.onClick.AddListener(OnCollection);
 
-        Transform[] btn = this.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < btn.Length; i++)  //遍历  
+        Transform[] children = this.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < children.Length; i++)  //遍历  
         {
-            Debug.Log("主页=" + btn[i].name);
-            if (btn[i].name.Contains("Image"))
+            Debug.Log("主页=" + children[i].name);
+            if (children[i].name.Contains("Image"))
             {
-                btn[i].gameObject.SetActive(false);
+                children[i].gameObject.SetActive(false);
             }
         }
     }

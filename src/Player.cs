@@ -570,13 +570,13 @@ public class Player : HyperBehaviour<JumpPoleConfig>
             return;
         }
 
-        var localPos = collision.collider.transform.position;
+        var bumperPos = collision.collider.transform.position;
         var hitPoint = collision.contacts[0].point;
 
         // The bumper's centre above the contact point means a landing from above; any other hit
         // resets the streak and combo.
-        comboFactor = localPos.y - hitPoint.y;
-        var yBase = Mathf.RoundToInt(localPos.y);
+        comboFactor = bumperPos.y - hitPoint.y;
+        var yBase = Mathf.RoundToInt(bumperPos.y);
 
         if (comboFactor > 0)
             streakJumps++;

@@ -72,15 +72,14 @@ public class PowerUps : HyperBehaviour<JumpPoleConfig> {
     }
  
     private void HandleAvailability(PowerUpTypes powerup, GameObject objectToHide) {
-        // This holds whether the power-up is owned, not an amount.
-        bool powerupAmount = Progression.PowerUps[powerup.ToString()] > 0;
+        bool hasPowerup = Progression.PowerUps[powerup.ToString()] > 0;
  
-        if (powerupAmount) {
+        if (hasPowerup) {
             ApplyPowerup(powerup);
             objectToHide.SetActive(true);
         }
         else {
-            objectToHide.SetActive(powerupAmount);
+            objectToHide.SetActive(hasPowerup);
         }
     }
  

@@ -115,7 +115,7 @@ public class Segment : MonoBehaviour
         var lastRot = 0f;
         var startChecking = true;
         var firstRot = 0f;
-        var ld = new BumperMovement();
+        var movement = new BumperMovement();
         for (var j = 0; j < 360 / increment; j++)
         {
             if (startChecking)
@@ -136,14 +136,14 @@ public class Segment : MonoBehaviour
                     if (!startChecking)
                         continue;
 
-                    ld.speed = Mathf.Abs(floor[j]) * speedModifier;
-                    for (var rot = j; rot < 360 / increment - 1; rot++)
+                    movement.speed = Mathf.Abs(floor[j]) * speedModifier;
+                    for (var slot = j; slot < 360 / increment - 1; slot++)
                     {
-                        if (floor[rot + 1] != floor[j])
+                        if (floor[slot + 1] != floor[j])
                             break;
                         else
                         {
-                            ld.angle = j * increment;
+                            movement.angle = j * increment;
                             startChecking = false;
                         }
                     }
@@ -152,8 +152,8 @@ public class Segment : MonoBehaviour
                 if (startChecking)
                 {
                     CreateGridObject(height, SegmentsCreator.currentRotation + firstRot,
-                        GetGridItemByValue(floor[j]), ld);
-                    ld = new BumperMovement();
+                        GetGridItemByValue(floor[j]), movement);
+                    movement = new BumperMovement();
                 }
 
                 // The offset between the first and last placed bumper becomes this segment's

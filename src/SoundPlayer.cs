@@ -53,7 +53,7 @@ public class SoundPlayer : MonoBehaviour {
 
     }
 
-    void OnCoinsArrived(int obj) {
+    void OnCoinsArrived(int amount) {
         // Single coin sounds are muted while the reward coin loop plays.
         if (isRewarding) {
             return;
@@ -86,7 +86,7 @@ public class SoundPlayer : MonoBehaviour {
         CoinsBumper.CoinBump += OnCoinBump;
     }
 
-    private void OnCoinBump(int arg1, Vector3 arg2) {
+    private void OnCoinBump(int amount, Vector3 position) {
         if (_coinBumpMechanic.Length == 0) {
             return;
         }

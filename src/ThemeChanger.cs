@@ -26,7 +26,7 @@ public class ThemeChanger : MonoBehaviour {
     public static event Action ColorsChanged;
  
     private Theme _currentTheme;
-    private int currentTheme;
+    private int currentThemeIndex;
  
     private void Awake() {
         instance = this;
@@ -53,27 +53,27 @@ public class ThemeChanger : MonoBehaviour {
  
         // Maps a level to the theme before it, wrapping around. With 3 themes, level 0 gives 2 and
         // level 1 gives 0.
-        int prevLevel = (level + Themes.Length - 1) % Themes.Length;
+        int themeIndex = (level + Themes.Length - 1) % Themes.Length;
  
-        int prevTheme = currentTheme;
-        currentTheme = prevLevel;
+        int prevThemeIndex = currentThemeIndex;
+        currentThemeIndex = themeIndex;
  
         if(!fade) {
             // Without fade both ends of the blend are the same theme, so the colours are set at
             // once.
-            prevTheme = currentTheme;
+            prevThemeIndex = currentThemeIndex;
         }
  
         LeanTween.value(0, 1, 0.5f).setOnUpdate(
         (float val) => {
             if(mainCamera == null) { return; }
-            poleMat.SetColor("_Color", Color.Lerp(Themes[prevTheme].PoleColor, Themes[currentTheme].PoleColor, val));
-            poleMat.SetColor("_SColor", Color.Lerp(Themes[prevTheme].PoleColorSec, Themes[currentTheme].PoleColorSec, val));
+            poleMat.SetColor("_Color", Color.Lerp(Themes[prevThemeIndex].PoleColor, Themes[currentThemeIndex].PoleColor, val));
+            poleMat.SetColor("_SColor", Color.Lerp(Themes[prevThemeIndex].PoleColorSec, Themes[currentThemeIndex].PoleColorSec, val));
  
-            mainCamera.backgroundColor = Color.Lerp(Themes[prevTheme].BackgroundColor, Themes[currentTheme].BackgroundColor, val);
+            mainCamera.backgroundColor = Color.Lerp(Themes[prevThemeIndex].BackgroundColor, Themes[currentThemeIndex].BackgroundColor, val);
  
-            BumperMat.SetColor("_Color", Color.Lerp(Themes[prevTheme].BumpersColor, Themes[currentTheme].BumpersColor, val));
-            BadBumperMat.SetColor("_Color", Color.Lerp(Themes[prevTheme].BadBumpersColor, Themes[currentTheme].BadBumpersColor, val));
+            BumperMat.SetColor("_Color", Color.Lerp(Themes[prevThemeIndex].BumpersColor, Themes[currentThemeIndex].BumpersColor, val));
+            BadBumperMat.SetColor("_Color", Color.Lerp(Themes[prevThemeIndex].BadBumpersColor, Themes[currentThemeIndex].BadBumpersColor, val));
         }
         ).setEase(LeanTweenType.easeInOutCirc);
  

@@ -125,14 +125,14 @@ public class WorldBackground : MonoBehaviour {
             heightPosition = bounds.max.y;
         }
  
-        GameObject randomITEM = Instantiate(_currentSet.BackgroundItems[UnityEngine.Random.Range(0, _currentSet.BackgroundItems.Length)]);
+        GameObject randomItem = Instantiate(_currentSet.BackgroundItems[UnityEngine.Random.Range(0, _currentSet.BackgroundItems.Length)]);
  
-        randomITEM.transform.position = new Vector3(
+        randomItem.transform.position = new Vector3(
         UnityEngine.Random.Range(bounds.min.x, bounds.max.x) * _currentSet.XSpread, 
         UnityEngine.Random.Range(heightPosition, bounds.max.y),
         UnityEngine.Random.Range(bounds.min.z, bounds.min.z + (bounds.max.z - bounds.min.z) * _currentSet.ZSpread));
  
-        _spawnedItems.Add(randomITEM.gameObject);
+        _spawnedItems.Add(randomItem.gameObject);
     }
  
     public float GetAlphaByDistance(Vector3 position) {

@@ -57,9 +57,9 @@ public class WorldProgression : MonoBehaviour
     }
     private void OnProgression(float percentage)
     {
-        float y = _mainTransform.sizeDelta.y / 10f;
+        float stepHeight = _mainTransform.sizeDelta.y / 10f;
         // Adds the fraction climbed within the current level, so 0.5 at step 3 sits 3.5 tenths up.
-        _playerIndicator.anchoredPosition = Vector2.up * (_currentLevel + percentage) * y;
+        _playerIndicator.anchoredPosition = Vector2.up * (_currentLevel + percentage) * stepHeight;
     }
     private void OnDestroy()
     {

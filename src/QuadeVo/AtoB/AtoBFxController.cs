@@ -67,9 +67,9 @@ namespace QuadeVo.AtoB
             {
                 return null;
             }
-            var obj = Instantiate(itemBodyPrefab.gameObject, startPosition, Quaternion.identity, null);
-            obj.transform.localScale = Vector3.one;
-            var item = obj.GetComponent<AtoBItem>();
+            var itemObject = Instantiate(itemBodyPrefab.gameObject, startPosition, Quaternion.identity, null);
+            itemObject.transform.localScale = Vector3.one;
+            var item = itemObject.GetComponent<AtoBItem>();
             if (item != null)
             {
                 item.InitBody(body);

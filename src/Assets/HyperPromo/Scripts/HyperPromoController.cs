@@ -14,10 +14,10 @@ namespace Assets.HyperPromo.Scripts
         /// The last promo list received, saved so it is still available when the fetch fails.
         /// </summary>
         private static readonly ClassPlayerPrefField<PromoContainer> SavedContainer =
-            new ClassPlayerPrefField<PromoContainer>("promo_cache", PromoContainer.CreateEmptyContainer());
+            new ClassPlayerPrefField<PromoContainer>(CachePlayerPrefKey, PromoContainer.CreateEmptyContainer());
 
         private static readonly StringPlayerPrefField LastPromoUuid =
-            new StringPlayerPrefField("last_promo_uuid", string.Empty);
+            new StringPlayerPrefField(LastPromoUuidPrefKey, string.Empty);
 
         /// <summary>
         /// Resolved once the remote fetch finishes, whether it succeeded or not; ShowPromo waits on

@@ -39,9 +39,9 @@ public class LocalizationManager : MonoBehaviour
     }
 
     //Load Text Data From Json Reader
-    public void LoadLocalizedText(string fileName)
+    public void LoadLocalizedText(string language)
     {
-        CurrentLanguage = fileName;
+        CurrentLanguage = language;
         TextAsset langTextFile = null;
 
         if (CurrentLanguage == "CN")

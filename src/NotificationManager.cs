@@ -106,7 +106,7 @@ public static class NotificationManager
     /// Drops every OnInitialized subscriber whenever the active scene changes, so listeners must
     /// subscribe again in each scene.
     /// </summary>
-    private static void OnSceneManagerActiveSceneChanged(Scene scene1, Scene scene2)
+    private static void OnSceneManagerActiveSceneChanged(Scene previousScene, Scene newScene)
     {
         OnInitialized = null;
     }

@@ -35,9 +35,7 @@ public static class PlayerProgression
             return new PlayerProgressData();
         }
 
-        var loadedStructuredData = JsonUtil.Deserialize<PlayerProgressData>(loadedData);
-
-        return loadedStructuredData;
+        return JsonUtil.Deserialize<PlayerProgressData>(loadedData);
     }
     
     /// <summary>
